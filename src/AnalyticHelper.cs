@@ -8,7 +8,7 @@ public enum Buy_Type
 { SONG,  BALL }
 
 public enum Income_Type
-{ GIFT, LEVELUP, RANK, SPIN_WHEEL, ACHIEVEMENT, DAILY_REWARD }
+{ NONE, GIFT, LEVELUP, RANK, SPIN_WHEEL, ACHIEVEMENT, DAILY_REWARD, IAP, VIDEO }
 
 public enum Click_Show
 {click, show, finish} //BUTTON EVENT. CLICK SHOW
@@ -136,7 +136,8 @@ public class AnalyticHelper : MonoBehaviour {
 	#region CUSTOM_EVENT
 	public static void button_click(FIRE_EVENT type)
 	{
-		Dictionary <string, object> data = GetDefaultParam (false);
+		// The location is needed: LogEvent queues a button_click under it.
+		Dictionary <string, object> data = GetDefaultParam (true);
 		data.Add ("name", type.ToString ());
 
 		LogEvent ("button_click", data);

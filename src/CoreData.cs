@@ -34,9 +34,8 @@ public class CoreData : MonoBehaviour
 
 	void Start()
 	{
-		// The stored value replaces the field initializer, so the 15 is seen only before Start
-		// runs. A fresh install starts at 0.
-		diamonds = PlayerPrefs.GetInt("diamonds", 0);
+		// A fresh install keeps the field's starting diamonds.
+		diamonds = PlayerPrefs.GetInt("diamonds", diamonds);
 		// Achievement status is checked again every time the song list finishes loading.
 		RemoteFilesData.instance.onSongListLoaded += new RemoteFilesData.SongListLoadedHandler(UpdateAchievement);
 	}
@@ -86,7 +85,7 @@ public class CoreData : MonoBehaviour
 		PlayerPrefs.SetString("current_song", id);
 	}
 
-	public static int GetBestScore(string id)
+	public static int GetBestScore(string id = "Total")
 	{
 		if (RemoteCfg.GetBool (RemoteCfg.Key.Level_Enable)) {
 			return PlayerPrefs.GetInt ("bestscoreTotal", 0);

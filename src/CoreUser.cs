@@ -119,10 +119,12 @@ public class CoreUser : MonoBehaviour {
 
 
     void Start() {
+		InitializeFacebook();
 	}
 
     public void InitializeFacebook()
     {
+        FB.Init(OnInitFacebookComplete, OnFacebookHideUnity);
     }
 
 	public void FacebookLogin() {
@@ -177,7 +179,7 @@ public class CoreUser : MonoBehaviour {
     {
         // Keeps waiting only while Firebase is still starting up and auth is not ready yet. If
         // start-up failed, it stops at once and AuthStateChanged does nothing.
-        while (FirebaseSDK.firebaseStatus == FirebaseSDK.FbStatus.Initializing && FirebaseSDK.instance.auth == null)
+        while (FirebaseSDK.firebaseStatus == FirebaseSDK.FirebaseStatus.INIT && FirebaseSDK.instance.auth == null)
         {
             yield return null;
         }
@@ -248,9 +250,7 @@ public class CoreUser : MonoBehaviour {
 							AnalyticHelper.FacebookLogin(LOGIN_TYPE.New_User);
                             Debug.Log("SaveMyProfiles");
                             StartCoroutine(SaveMyProfiles());
-                            // Uses a 12-hour clock with no AM/PM marker, so 09:00 and 21:00 are
-                            // stored the same way.
-                            this.user.createdDate = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+                            this.user.createdDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
                             Debug.Log("Backup");
                             this.user.Backup();

@@ -81,7 +81,7 @@ public partial class FirebaseSDK : MonoBehaviour
 
     void AuthStateChanged(object sender, System.EventArgs eventArgs)
     {
-
+        CoreUser.instance.AuthStateChanged();
     }
 
     /// <summary>
@@ -137,7 +137,16 @@ public partial class FirebaseSDK : MonoBehaviour
 
     public void UpdateValues(Dictionary<string, object> childUpdates)
     {
+        db.UpdateChildrenAsync(childUpdates);
+    }
 
+    void InitializeFirebase()
+    {
+        auth = FirebaseAuth.DefaultInstance;
+        auth.StateChanged += AuthStateChanged;
+        db = FirebaseDatabase.DefaultInstance.RootReference;
+        firebaseStatus = FirebaseStatus.READY;
+        RemoteCfg.instance.EndLoad();
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ public class LeaderBoardUI : MonoBehaviour
 
     public void FacebookLogin_Click()
     {
-
+        CoreUser.instance.FacebookLogin();
     }
 
     public void SetProfilePhoto(string url)

@@ -218,7 +218,7 @@ public void IsHideFreeBtn()
         }
         if (id == "3")
         {
-            CompletedPurchase(4);
+            CompletedPurchase(3);
         }
         if (id == "5")
         {

@@ -231,8 +231,7 @@ public class UserEntry
         updates["/Users/" + auId + "/gameData"] = GetGameData();
         updates["/Users/" + auId + "/lang"] = Configuration.GetLanguageID();
         updates["/Users/" + auId + "/level"] = CoreData.GetGameLevel();
-        // "hh" is a 12-hour clock with no AM/PM marker, so morning and evening times look alike.
-        updates["/Users/" + auId + "/lastDate"] = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+        updates["/Users/" + auId + "/lastDate"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         updates["/Users/" + auId + "/version"] = Application.version;
 
         // createdDate is sent once and then cleared, so later backups never overwrite it.
