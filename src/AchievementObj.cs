@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// An achievement of CoreData.achievementList: unlocked once target balls, songs or themes are open
+/// (target 0: all of them). The status is kept in PlayerPrefs under PRE_STATUS + type; a received
+/// reward stays received.
+/// </summary>
+[Serializable]
+public class AchievementObj
+{
+    public const string PRE_STATUS = "achievement_";
+
+    public AchievementType type;
+    public int target;
+    public AchievementStatus status;
+
+    public void UpdateStatus(bool save)
+    {
+        string key = PRE_STATUS + type.ToString();
+        status = (AchievementStatus)PlayerPrefs.GetInt(key, (int)AchievementStatus.LOCK);
+        if (status == AchievementStatus.RECEIVED)
+        {
+            return;
+        }
+
+        int open = 0;
+        int all;
+        switch (type)
+        {
+            case AchievementType.UNLOCK_BALL_5:
+            case AchievementType.UNLOCK_BALL_ALL:
+                all = CoreData.instance.ballGradient.Length;
+                for (int i = 0; i < all; i++)
+                {
+                    if (CoreData.IsOpenBall(i))
+                    {
+                        open++;
+                    }
+                }
+                break;
+            case AchievementType.UNLOCK_THEME_2:
+            case AchievementType.UNLOCK_THEME_ALL:
+                // Theme 0 is always open; SetOpenTheme lists the others as ",id,".
+                open = 1 + PlayerPrefs.GetString("themes", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Length;
+                // The themes there are: those of the song list's songs.
+                HashSet<int> themes = new HashSet<int>();
+                foreach (Item song in RemoteFilesData.instance.songList.Values)
+                {
+                    themes.Add(song.theme);
+                }
+                all = themes.Count;
+                break;
+            default:
+                open = CoreData.SongUnlockCount();
+                all = RemoteFilesData.instance.songList.Count;
+                break;
+        }
+
+        status = open >= (target > 0 ? target : all) ? AchievementStatus.UNLOCK : AchievementStatus.LOCK;
+        if (save)
+        {
+            PlayerPrefs.SetInt(key, (int)status);
+        }
+    }
+
+    public static void CheckTypes(AchievementType[] types)
+    {
+        foreach (AchievementObj achievement in CoreData.instance.achievementList)
+        {
+            if (Array.IndexOf(types, achievement.type) >= 0)
+            {
+                achievement.UpdateStatus(true);
+            }
+        }
+    }
+}

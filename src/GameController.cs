@@ -1,0 +1,113 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One play of the current song: prepare, start, hits, game over, continue and leaving, each told
+/// to the subscribers. The tile hopping that calls Hit and GameOver is not part of this code.
+/// </summary>
+public class GameController : MonoBehaviour
+{
+    public static GameController c;
+
+    public bool game;
+    public bool isLevel;
+    public bool isSwitchingLevel;
+    public int bonusScore;
+    int score;
+    List<GameSubscriber> subscribers = new List<GameSubscriber>();
+    static bool played;
+
+    void Awake()
+    {
+        c = this;
+    }
+
+    IEnumerator Start()
+    {
+        // A frame later, when every subscriber's Start has added it.
+        yield return null;
+        PrepareGame();
+    }
+
+    /// <summary>
+    /// Back home after a play, the full-screen ad comes first.
+    /// </summary>
+    public static void ShowFSFirst()
+    {
+        if (played)
+        {
+            played = false;
+            AdsManager.ShowInterstitialAdControl();
+        }
+    }
+
+    public int GetScore()
+    {
+        return score;
+    }
+
+    public int GetBonusScore()
+    {
+        return bonusScore;
+    }
+
+    public void addSubcriber(GameSubscriber subscriber)
+    {
+        subscribers.Add(subscriber);
+    }
+
+    public void PrepareGame()
+    {
+        game = false;
+        score = 0;
+        isLevel = CoreData.IsLevelMode();
+        Ball.b.hitCount = 0;
+        Spawner.s.spawnCount = 0;
+        TopBar.instance.GamePrepare();
+        subscribers.ForEach(s => s.gamePrepare());
+    }
+
+    public void StartGame()
+    {
+        game = true;
+        played = true;
+        // Plays at volume 0 while music is off, so the beat goes on.
+        SuperpoweredSDK.instance.SmoothPlay(0f, 1f);
+        subscribers.ForEach(s => s.gameStart());
+    }
+
+    public void Hit()
+    {
+        score++;
+        Ball.b.hitCount++;
+        Spawner.s.spawnCount++;
+        TopBar.instance.UpdateScore(score);
+        subscribers.ForEach(s => s.onGame());
+    }
+
+    public void GameOver()
+    {
+        game = false;
+        SuperpoweredSDK.instance.PauseMusic();
+        CoreData.SetBestScore(score, CoreData.instance.GetCurrentSong().path);
+        subscribers.ForEach(s => s.gameOver());
+    }
+
+    /// <summary>
+    /// The caller has paid (ContinueUI the diamonds, AdsManager the video).
+    /// </summary>
+    public void GameContinue(SONG_PLAY_COST cost)
+    {
+        game = true;
+        SuperpoweredSDK.instance.PlayMusic();
+        subscribers.ForEach(s => s.gameContinue());
+    }
+
+    public void OffGame()
+    {
+        game = false;
+        subscribers.ForEach(s => s.offGame());
+        Util.GoHome();
+    }
+}

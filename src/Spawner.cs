@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Lays the tiles; a level ends after endGameTrigger hits.
+/// </summary>
+public class Spawner : MonoBehaviour
+{
+    public static Spawner s;
+
+    public int spawnCount;
+    public int endGameTrigger = 50;
+    public int themeId = 1;
+
+    void Awake()
+    {
+        s = this;
+    }
+}

@@ -1,0 +1,9 @@
+public class UnlockNewSong : PopupUI
+{
+    public static UnlockNewSong instance;
+
+    void Awake()
+    {
+        instance = this;
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for Firebase Analytics (Firebase.Analytics). Not the maker's code.
+// Nothing is sent anywhere: each logged event is kept in Logged, where a test can read it.
+using System.Collections.Generic;
+
+namespace Firebase.Analytics
+{
+    public class Parameter
+    {
+        public readonly string Name;
+        public readonly object Value;
+
+        public Parameter(string parameterName, string parameterValue) : this(parameterName, (object)parameterValue)
+        {
+        }
+
+        public Parameter(string parameterName, double parameterValue) : this(parameterName, (object)parameterValue)
+        {
+        }
+
+        Parameter(string name, object value)
+        {
+            Name = name;
+            Value = value;
+        }
+    }
+
+    public static class FirebaseAnalytics
+    {
+        // Every logged event: its name and its parameters, in order.
+        public static readonly List<KeyValuePair<string, Parameter[]>> Logged = new List<KeyValuePair<string, Parameter[]>>();
+
+        public static void LogEvent(string name, params Parameter[] parameters)
+        {
+            Logged.Add(new KeyValuePair<string, Parameter[]>(name, parameters));
+        }
+    }
+}

@@ -1,0 +1,180 @@
+// Stand-in for the Unity engine's media (UnityEngine): Animation, ParticleSystem, Texture2D, Sprite,
+// Material, TextAsset, AudioSource and AudioClip as a device stand-in, and WWW. Not Unity's code: nothing
+// is drawn or heard. A playing AudioSource's time advances with game time; a clip read from an .mp3 file
+// knows its length (NLayer); WWW reads file:// URLs for real, and any other URL ends with an error, as
+// nothing outside this machine is reachable.
+using System;
+using System.IO;
+using NLayer;
+
+namespace UnityEngine
+{
+    public class Animation : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+        public bool Play() { isPlaying = true; return true; }
+        public bool Play(string animation) { return Play(); }
+    }
+
+    public class ParticleSystem : Component
+    {
+        [SerializeField] float duration = 5;
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public MainModule main { get { return new MainModule(this); } }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem system;
+            internal MainModule(ParticleSystem system) { this.system = system; }
+            public float duration { get { return system.duration; } }
+        }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    // Pixels in memory; LoadImage takes the size from a PNG header (the pixels are not decoded).
+    public class Texture2D : Texture
+    {
+        Color[] pixels;
+
+        internal Texture2D() : this(8, 8) { }
+        public Texture2D(int width, int height) { Resize(width, height); }
+
+        void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
+
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            var r = new Color[blockWidth * blockHeight];
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = pixels[(y + j) * width + x + i];
+            return r;
+        }
+
+        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
+        public void Apply() { }
+
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
+            Resize(BigEndian(data, 16), BigEndian(data, 20));
+            return true;
+        }
+
+        static int BigEndian(byte[] d, int i) { return d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        internal Sprite() { }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, name = texture.name };
+        }
+    }
+
+    public class Material : Object
+    {
+        internal Material() { }
+    }
+
+    public class TextAsset : Object
+    {
+        public byte[] bytes { get; private set; }
+        public string text { get { return Text(bytes); } }
+        internal TextAsset(byte[] bytes) { this.bytes = bytes; }
+
+        // UTF-8 with its byte-order mark dropped.
+        internal static string Text(byte[] b) { return b == null ? "" : new StreamReader(new MemoryStream(b)).ReadToEnd(); }
+    }
+
+    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
+
+    public sealed class AudioClip : Object
+    {
+        public float length { get; private set; }
+        public AudioDataLoadState loadState { get; private set; } = AudioDataLoadState.Loaded;
+        internal AudioClip() { }
+
+        // An .mp3 gets its length from its frames; anything else is a silent clip of no length.
+        internal static AudioClip FromBytes(byte[] data, string name)
+        {
+            var clip = new AudioClip { name = name };
+            if (name.EndsWith(".mp3", StringComparison.OrdinalIgnoreCase))
+                try { using (var f = new MpegFile(new MemoryStream(data))) clip.length = (float)f.Duration.TotalSeconds; }
+                catch (Exception) { clip.loadState = AudioDataLoadState.Failed; }
+            return clip;
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1;
+        public bool loop;
+        public bool playOnAwake = true;
+        [SerializeField] float m_Pitch = 1;
+        bool playing;
+        float at;            // position when last started, paused or moved
+        double since;        // game time then
+
+        // Position now; a clip that has run to its end has stopped.
+        float Now()
+        {
+            if (!playing) return at;
+            float p = at + (float)(Host.now - since) * m_Pitch, len = clip != null ? clip.length : 0;
+            if (p < len) return p;
+            if (loop && len > 0) return p % len;
+            playing = false;
+            return at = 0;
+        }
+
+        public float time { get { return Now(); } set { at = value; since = Host.now; } }
+        public bool isPlaying { get { Now(); return playing; } }
+        public float pitch { get { return m_Pitch; } set { at = Now(); since = Host.now; m_Pitch = value; } }
+
+        // Plays from the current position (0 after Stop or the clip's end, where Pause left it, or as set).
+        public void Play()
+        {
+            if (clip == null) return;
+            at = Now();
+            since = Host.now;
+            playing = true;
+        }
+
+        public void Pause() { at = Now(); playing = false; }
+        public void Stop() { playing = false; at = 0; }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
+    }
+
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        public string url { get; private set; }
+        public byte[] bytes { get; private set; } = new byte[0];
+        public string error { get; private set; }
+        public bool isDone { get { return true; } }
+        public float progress { get { return 1; } }
+        public override bool keepWaiting { get { return !isDone; } }
+        public string text { get { return TextAsset.Text(bytes); } }
+
+        public WWW(string url)
+        {
+            this.url = url;
+            if (!url.StartsWith("file://")) { error = "Cannot resolve destination host"; return; }
+            string path = Uri.UnescapeDataString(url.Substring(7));
+            try { bytes = File.ReadAllBytes(path); }
+            catch (Exception) { error = "Couldn't open file " + path; }
+        }
+
+        public Texture2D texture { get { var t = new Texture2D(8, 8); t.LoadImage(bytes); return t; } }
+        public AudioClip GetAudioClip() { return AudioClip.FromBytes(bytes, Path.GetFileName(url)); }
+        public void Dispose() { }
+    }
+}

@@ -1,0 +1,111 @@
+// Stand-in for Unity's UI (UnityEngine.UI: Graphic, Image, Text, Button, ScrollRect), its events
+// (UnityEngine.Events) and CanvasRenderer. Not Unity's code: no drawing or layout, only the state the
+// scripts set and read. A button's click is onClick.Invoke(): the calls wired in its view file first,
+// then the listeners added by the scripts.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    // A graphic's alpha, fading over game time after CrossFadeAlpha.
+    public class CanvasRenderer
+    {
+        float from = 1, to = 1;
+        double start, duration;
+
+        public void SetAlpha(float alpha) { from = to = alpha; duration = 0; }
+
+        public float GetAlpha()
+        {
+            return duration <= 0 ? to : Mathf.Lerp(from, to, (float)((Host.now - start) / duration));
+        }
+
+        internal void Fade(float alpha, float seconds) { from = GetAlpha(); to = alpha; start = Host.now; duration = seconds; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : MonoBehaviour
+    {
+        public Color color = Color.white;
+        CanvasRenderer renderer;
+        public CanvasRenderer canvasRenderer { get { return renderer ?? (renderer = new CanvasRenderer()); } }
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.Fade(alpha, duration); }
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+        [SerializeField] float m_FillAmount = 1;
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+    }
+
+    public class Button : MonoBehaviour
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    public class ScrollRect : MonoBehaviour
+    {
+        public RectTransform content;
+        public void StopMovement() { }    // no inertia here
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    [Serializable]
+    public class UnityEvent
+    {
+        readonly List<UnityAction> listeners = new List<UnityAction>();
+        // Calls wired in the view file (kept by Instantiate, pointed at the copy's scripts).
+        internal readonly List<(Object target, string method, string arg)> calls = new List<(Object, string, string)>();
+
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void RemoveAllListeners() { listeners.Clear(); }
+
+        public void Invoke()
+        {
+            foreach (var c in calls.ToArray())
+            {
+                MethodInfo m = FindMethod(c.target.GetType(), c.method, c.arg != null);
+                object[] args = c.arg == null ? null : new[] { Convert.ChangeType(c.arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+                try { m.Invoke(c.target, args); }
+                catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            }
+            foreach (UnityAction a in listeners.ToArray()) a();
+        }
+
+        // The public method of that name taking one argument or none, the most derived first.
+        internal static MethodInfo FindMethod(Type type, string name, bool oneArg)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (m.Name == name && m.GetParameters().Length == (oneArg ? 1 : 0)) return m;
+            throw new MissingMethodException(type.Name, name);
+        }
+
+        internal UnityEvent Copy(IDictionary<object, object> map)
+        {
+            var e = (UnityEvent)Activator.CreateInstance(GetType(), true);
+            foreach (var c in calls)
+                e.calls.Add((map.TryGetValue(c.target, out object t) ? (Object)t : c.target, c.method, c.arg));
+            return e;
+        }
+    }
+}

@@ -1,0 +1,167 @@
+// Reads a view file (Resources/<path>.txt), the plain text form the prefabs take here, into a prototype
+// GameObject for Resources.Load. Not a Unity format. One line an object:
+//     <path> [: <Component> field=value ... | <Component> ...]
+// "." is the root (named after the file), other paths lie under it, a parent before its children, in
+// sibling order. Every object has a RectTransform. Values: numbers, true/false, "strings" (\" \\ \n),
+// enum member names, @path or @"path with spaces" (an object of this view as the field's type), [a,b]
+// (array or List), blank (an art placeholder); a UnityEvent field takes "Type.Method[ arg]": the script
+// of that Type on the object or its parents, else anywhere in the view. "GameObject active=false" starts
+// the object inactive.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    static class ViewReader
+    {
+        internal static GameObject Read(string file, string rootName)
+        {
+            var objects = new Dictionary<string, GameObject>();
+            var fields = new List<Action>();          // set once every object and component exists
+            string[] lines = File.ReadAllLines(file);
+            GameObject.loadingAsset = true;
+            try
+            {
+                for (int n = 0; n < lines.Length; n++)
+                {
+                    string line = lines[n].Trim(), where = file + ":" + (n + 1) + ": ";
+                    if (line == "" || line[0] == '#') continue;
+                    try { ReadLine(line, rootName, objects, fields, where); }
+                    catch (Exception e) { throw new FormatException(where + e.Message, e); }
+                }
+            }
+            finally { GameObject.loadingAsset = false; }
+            foreach (Action set in fields) set();
+            return objects["."];
+        }
+
+        static void ReadLine(string line, string rootName, Dictionary<string, GameObject> objects, List<Action> fields, string where)
+        {
+            int colon = line.IndexOf(" : ");
+            string path = (colon < 0 ? line : line.Substring(0, colon)).Trim();
+            int slash = path.LastIndexOf('/');
+            var go = new GameObject(path == "." ? rootName : path.Substring(slash + 1), typeof(RectTransform));
+            if (path != ".") go.transform.SetParent(objects[slash < 0 ? "." : path.Substring(0, slash)].transform, false);
+            objects[path] = go;
+            if (colon < 0) return;
+            object target = null;
+            foreach (string token in Split(line.Substring(colon + 3), ' '))
+            {
+                int eq = token.IndexOf('=');
+                if (token == "|") continue;
+                if (eq < 0) { target = Component(go, token); continue; }
+                object t = target;
+                string name = token.Substring(0, eq), value = token.Substring(eq + 1);
+                fields.Add(() =>
+                {
+                    try { Set(t, name, value, go, objects); }
+                    catch (Exception e) { throw new FormatException(where + name + "=" + value + ": " + e.Message, e); }
+                });
+            }
+        }
+
+        static object Component(GameObject go, string typeName)
+        {
+            if (typeName == "GameObject") return go;
+            Type t = FindType(typeName);
+            return typeof(Transform).IsAssignableFrom(t) ? go.transform : go.AddComponent(t);
+        }
+
+        static Type FindType(string name)
+        {
+            Assembly game = null;
+            try { game = Assembly.Load("Game"); } catch (Exception) { }
+            Assembly unity = typeof(Object).Assembly;
+            return game?.GetType(name) ?? unity.GetType("UnityEngine." + name) ?? unity.GetType("UnityEngine.UI." + name)
+                ?? throw new FormatException("no type " + name);
+        }
+
+        static void Set(object target, string name, string value, GameObject go, Dictionary<string, GameObject> objects)
+        {
+            if (target is GameObject g && name == "active") { g.activeSelfField = bool.Parse(value); return; }
+            FieldInfo f = null;
+            for (Type t = target.GetType(); t != null && f == null; t = t.BaseType)
+                f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) f = null;
+            PropertyInfo p = f == null ? target.GetType().GetProperty(name) : null;
+            Type type = f?.FieldType ?? p?.PropertyType ?? throw new FormatException("no field " + name + " in " + target.GetType().Name);
+            if (typeof(UnityEvent).IsAssignableFrom(type)) { Wire((UnityEvent)(f?.GetValue(target) ?? p.GetValue(target)), Unquote(value), go, objects["."]); return; }
+            object v = Value(value, type, objects);
+            if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
+        }
+
+        static void Wire(UnityEvent e, string call, GameObject go, GameObject root)
+        {
+            int space = call.IndexOf(' '), dot = call.LastIndexOf('.', space < 0 ? call.Length - 1 : space);
+            Type type = FindType(call.Substring(0, dot));
+            string method = space < 0 ? call.Substring(dot + 1) : call.Substring(dot + 1, space - dot - 1);
+            Component target = null;
+            for (Transform t = go.transform; t != null && target == null; t = t.parentT) target = t.gameObject.GetComponent(type);
+            target = target ?? root.GetComponentsInChildren<Component>(true).FirstOrDefault(type.IsInstanceOfType)
+                ?? throw new FormatException("no " + type.Name + " in the view");
+            UnityEvent.FindMethod(type, method, space >= 0);
+            e.calls.Add((target, method, space < 0 ? null : call.Substring(space + 1)));
+        }
+
+        static object Value(string v, Type type, Dictionary<string, GameObject> objects)
+        {
+            if (v.StartsWith("\"")) return Unquote(v);
+            if (v.StartsWith("@"))
+            {
+                GameObject g = objects[Unquote(v.Substring(1))];
+                if (type == typeof(GameObject)) return g;
+                return typeof(Transform).IsAssignableFrom(type) ? g.transform : g.GetComponent(type) ?? throw new FormatException("no " + type.Name + " on " + v);
+            }
+            if (v.StartsWith("["))
+            {
+                Type item = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
+                foreach (string s in Split(v.Substring(1, v.Length - 2), ',')) list.Add(Value(s, item, objects));
+                if (!type.IsArray) return list;
+                Array a = Array.CreateInstance(item, list.Count);
+                list.CopyTo(a, 0);
+                return a;
+            }
+            if (v == "blank") return Activator.CreateInstance(type, true);
+            if (type.IsEnum) return Enum.Parse(type, v);
+            return type == typeof(string) ? v : Convert.ChangeType(v, type, CultureInfo.InvariantCulture);
+        }
+
+        static string Unquote(string v)
+        {
+            if (!v.StartsWith("\"")) return v;
+            var sb = new StringBuilder();
+            for (int i = 1; i < v.Length - 1; i++)
+            {
+                if (v[i] == '\\') { i++; sb.Append(v[i] == 'n' ? '\n' : v[i]); }
+                else sb.Append(v[i]);
+            }
+            return sb.ToString();
+        }
+
+        // Splits at sep outside quotes.
+        static List<string> Split(string s, char sep)
+        {
+            var parts = new List<string>();
+            var sb = new StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i < s.Length; i++)
+            {
+                char c = s[i];
+                if (c == sep && !quoted) { if (sb.Length > 0) parts.Add(sb.ToString()); sb.Clear(); continue; }
+                if (c == '"') quoted = !quoted;
+                else if (c == '\\' && quoted && i + 1 < s.Length) sb.Append(s[i++]);
+                sb.Append(s[i]);
+            }
+            if (sb.Length > 0) parts.Add(sb.ToString());
+            return parts;
+        }
+    }
+}

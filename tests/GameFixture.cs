@@ -1,0 +1,23 @@
+// What the tests share: a fresh game started with the start program's scenes and set-up, run until Home
+// shows. Tests run one at a time: the engine stand-in is one world.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class GameFixture
+{
+    // Resets the engine, registers the scenes with a fresh temporary data folder, starts "Init" and runs
+    // until Home shows. Returns the data folder.
+    public static string StartHome()
+    {
+        Host.Reset();
+        string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Scenes.RegisterFor(data);
+        Host.Start(data, "Init");
+        Assert.True(Host.RunUntil(Scenes.HomeShown), "Home did not show");
+        return data;
+    }
+}
