@@ -45,7 +45,8 @@ public static class Scenes
     public static List<string> Screen()
     {
         var lines = new List<string>();
-        foreach (GameObject r in roots.Where(r => r != null)) Texts(r.transform, r.name, lines);
+        roots.RemoveAll(r => r == null);
+        foreach (GameObject r in roots) Texts(r.transform, r.name, lines);
         return lines;
     }
 
@@ -89,7 +90,6 @@ public static class Scenes
         SceneFader fader = Obj("SceneFader").AddComponent<SceneFader>();
         fader.canvas = Obj("Canvas", fader.gameObject);
         fader.img = Add<Image>("Fade", fader.canvas);
-        fader.img.color = Color.black;
         fader.text = Label("Loading", fader.canvas, "LOADING...");
         fader.text.gameObject.SetActive(false);
         fader.curve = AnimationCurve.Linear(0, 0, 1, 1);
@@ -159,11 +159,10 @@ public static class Scenes
         list.upButton.SetActive(false);
     }
 
-    // A row template: copies of it are the rows (a tap sends SongItem.OnClick to the row).
+    // A row template: copies of it are the rows (a tap is SongItem.OnClick on the row).
     static GameObject SongRow(string name, GameObject content)
     {
         SongItem item = Add<SongItem>(name, content);
-        item.gameObject.AddComponent<Button>();
         item.nameText = Label("Name", item.gameObject);
         item.gameObject.SetActive(false);
         return item.gameObject;
@@ -178,7 +177,7 @@ public static class Scenes
         board.profileImage.gameObject.SetActive(false);
         board.profileText = Label("Profile", board.gameObject);
         board.titleText = Label("Title", board.gameObject);
-        board.diamondText = Label("Diamonds", board.gameObject);
+        board.diamondText = Label("FreeDiamonds", board.gameObject);
         Tap("LoginButton", board.gameObject, board.FacebookLogin_Click);
     }
 
@@ -196,7 +195,6 @@ public static class Scenes
             Label("Text", Obj("Purchase", locked));
             Obj("Select", ball, false);
         }
-        list.priceText = Label("Price", list.gameObject);
         Tap("Close", list.gameObject, list.Close);
         list.gameObject.SetActive(false);
         return list.gameObject;
@@ -270,6 +268,7 @@ public static class Scenes
         level.nextLevel = Label("Next", level.levelBar);
         level.songNameText = Label("SongName", l);
         level.bestScoreText = Label("BestScore", l);
+        level.bestScoreText.gameObject.SetActive(false);
         level.newLevelText = Label("NewLevel", l);
         level.newLevelText.gameObject.SetActive(false);
         GameObject endless = Obj("EndlessLevel", l, false);

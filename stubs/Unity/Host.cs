@@ -205,6 +205,8 @@ namespace UnityEngine
                 {
                     b.awake = true;
                     Call(b, "Awake");
+                    // As in Unity, every script gets OnApplicationPause(false) just after its Awake.
+                    Call(b, "OnApplicationPause", false);
                     if (b is AudioSource s && s.playOnAwake && s.enabled) s.Play();
                 }
                 if (b.m_Enabled && !b.live && g.Live) { b.live = true; Call(b, "OnEnable"); }

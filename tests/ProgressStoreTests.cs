@@ -1,0 +1,88 @@
+using UnityEngine;
+using Xunit;
+
+// Job 1: the progress store (CoreData) keeps diamonds, unlocks, best scores, level and mode in PlayerPrefs.
+public class ProgressStoreTests
+{
+    [Fact]
+    public void DiamondsStartAt15AndWriteThrough()
+    {
+        string data = GameFixture.StartHome();
+        CoreData store = CoreData.instance;
+        Assert.Equal(15, store.GetDiamonds());
+        Host.Run(() => store.IncreaseDiamonds(10));
+        Assert.Equal(25, PlayerPrefs.GetInt("diamonds"));
+        Host.Run(() => { store.SetDiamonds(7); PlayerPrefs.Save(); });
+        Assert.Equal(7, PlayerPrefs.GetInt("diamonds"));
+
+        Host.Reset();
+        Scenes.RegisterFor(data);
+        Host.Start(data, "Init");
+        Assert.True(Host.RunUntil(Scenes.HomeShown));
+        Assert.Equal(7, CoreData.instance.GetDiamonds());
+    }
+
+    [Fact]
+    public void BestScoresKeepTheRunningTotal()
+    {
+        GameFixture.StartHome();
+        // Level mode: every score goes to "Total", a lower one is ignored.
+        CoreData.SetBestScore(100, "song1.mp3");
+        CoreData.SetBestScore(50, "song2.mp3");
+        Assert.Equal(100, PlayerPrefs.GetInt("bestscoreTotal"));
+        Assert.Equal(100, CoreData.GetBestScore("song2.mp3"));
+        Assert.Equal(0, PlayerPrefs.GetInt("bestscoresong1.mp3"));
+
+        // Endless: a total of 0 is rebuilt from the songs' bests, then moves by the gain.
+        RemoteCfg.instance.RemoteDict[RemoteCfg.Key.Level_Enable] = 0;
+        PlayerPrefs.SetInt("bestscoreTotal", 0);
+        PlayerPrefs.SetInt("bestscoresong1.mp3", 100);
+        PlayerPrefs.SetInt("bestscoresong2.mp3", 50);
+        CoreData.SetBestScore(150, "song1.mp3");
+        Assert.Equal(200, CoreData.GetBestScore());
+        CoreData.SetBestScore(120, "song1.mp3");
+        CoreData.SetBestScore(80, "song2.mp3");
+        Assert.Equal(230, CoreData.GetBestScore());
+        Assert.Equal(150, CoreData.GetBestScore("song1.mp3"));
+        RemoteFilesData.instance.localSongList["mine.mp3"] = new Item { path = "mine.mp3" };
+        CoreData.SetBestScore(500, "mine.mp3");
+        Assert.Equal(230, CoreData.GetBestScore());
+        Assert.Equal(500, CoreData.GetBestScore("mine.mp3"));
+    }
+
+    [Fact]
+    public void UnlocksLevelsAndMode()
+    {
+        GameFixture.StartHome();
+        Assert.True(CoreData.IsOpenBall(0) && CoreData.IsOpenTheme(0));
+        Host.Run(() => { CoreData.SetOpenBall(3); CoreData.SetOpenBall(5, false); CoreData.SetOpenBall(3); });
+        Assert.Equal(",3,,5,", PlayerPrefs.GetString("balls"));
+        Assert.Equal(5, CoreData.GetSelectedBall());
+        Assert.False(CoreData.IsOpenBall(1));
+        Host.Run(() => CoreData.SetOpenTheme(2));
+        Assert.True(CoreData.IsOpenTheme(2) && !CoreData.IsOpenTheme(1));
+
+        Assert.Equal(1, CoreData.SongUnlockCount());
+        Host.Run(() => { CoreData.SetOpenSong("song2.mp3"); CoreData.SetOpenSong("song2.mp3"); });
+        Assert.Equal(2, CoreData.SongUnlockCount());
+        Assert.Equal(SONGTYPE.OPEN, CoreData.GetSongType("song2.mp3", "LOCK"));
+        PlayerPrefs.SetString("song3.mp3", "");
+        Assert.Equal(SONGTYPE.LOCK, CoreData.GetSongType("song3.mp3", "LOCK"));
+
+        // Five rules: levels up to 4 use rule 0, level 6 rule 2.
+        CoreData.SetGameLevel(4);
+        Assert.Equal(0, CoreData.GetGameRuleLevel());
+        CoreData.SetGameLevel(6);
+        Assert.Equal(2, CoreData.GetGameRuleLevel());
+
+        Assert.True(CoreData.IsLevelMode());
+        CoreData.SwitchGameMode();
+        Assert.False(CoreData.IsLevelMode());
+        RemoteCfg.instance.RemoteDict[RemoteCfg.Key.Enable_Endless] = 0;
+        Assert.True(CoreData.IsLevelMode());
+        RemoteCfg.instance.RemoteDict[RemoteCfg.Key.Enable_Endless] = 1;
+        CoreData.SwitchGameMode();
+        Assert.True(CoreData.IsLevelMode());
+        Assert.Empty(Host.Errors);
+    }
+}
