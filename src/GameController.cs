@@ -90,7 +90,7 @@ public class GameController : MonoBehaviour
     {
         game = false;
         SuperpoweredSDK.instance.PauseMusic();
-        CoreData.SetBestScore(score, CoreData.instance.GetCurrentSong().path);
+        CoreUser.instance.ReportScore(score, CoreData.instance.GetCurrentSong().path);
         subscribers.ForEach(s => s.gameOver());
     }
 

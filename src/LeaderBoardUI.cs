@@ -66,7 +66,8 @@ public class LeaderBoardUI : MonoBehaviour
 
     public void FriendLoadedTrigger()
     {
-
+        // Signed in: the texts follow the login state.
+        LanguageHasChanged();
     }
 
     /// <summary>

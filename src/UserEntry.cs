@@ -279,7 +279,7 @@ public class UserEntry
         gameData["noads"] = PlayerPrefs.GetInt("noads");
         gameData["bonus_fb_login"] = PlayerPrefs.GetInt("bonus_fb_login");
         gameData["bonus_sharing"] = PlayerPrefs.GetInt("bonus_sharing");
-        gameData["diamonds"] = PlayerPrefs.GetInt("diamonds");
+        gameData["diamonds"] = CoreData.instance.GetDiamonds();
         gameData["themes"] = PlayerPrefs.GetString("themes");
         gameData["selected_theme"] = PlayerPrefs.GetInt("selected_theme");
         gameData["balls"] = PlayerPrefs.GetString("balls");
@@ -301,8 +301,9 @@ public class UserEntry
                 gameData["beststars" + item.path] = PlayerPrefs.GetInt("beststars" + item.path);
 
                 // The unlock state of a song is kept only when that song has no score; a scored
-                // song is unlocked from its score on restore.
-                if (!scores.ContainsKey(Util.SongToBoardId(item.path)))
+                // song is unlocked from its score on restore. In level mode every song shares the
+                // Total board, so no score unlocks a song and the state is always kept.
+                if (!scores.ContainsKey(Util.SongToBoardId(item.path)) || RemoteCfg.GetBool(RemoteCfg.Key.Level_Enable))
                 {
                     gameData[item.path] = PlayerPrefs.GetString(item.path);
                 }

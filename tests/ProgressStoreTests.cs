@@ -1,13 +1,23 @@
+using Facebook.Unity;
+using Firebase.Auth;
 using UnityEngine;
 using Xunit;
 
 // Job 1: the progress store (CoreData) keeps diamonds, unlocks, best scores, level and mode in PlayerPrefs.
 public class ProgressStoreTests
 {
+    // Logged out, so that no cloud profile is restored over the fresh install.
+    static string Start()
+    {
+        FB.LogOut();
+        FirebaseAuth.DefaultInstance.SignOut();
+        return GameFixture.StartHome();
+    }
+
     [Fact]
     public void DiamondsStartAt15AndWriteThrough()
     {
-        string data = GameFixture.StartHome();
+        string data = Start();
         CoreData store = CoreData.instance;
         Assert.Equal(15, store.GetDiamonds());
         Host.Run(() => store.IncreaseDiamonds(10));
@@ -25,7 +35,7 @@ public class ProgressStoreTests
     [Fact]
     public void BestScoresKeepTheRunningTotal()
     {
-        GameFixture.StartHome();
+        Start();
         // Level mode: every score goes to "Total", a lower one is ignored.
         CoreData.SetBestScore(100, "song1.mp3");
         CoreData.SetBestScore(50, "song2.mp3");
@@ -53,7 +63,7 @@ public class ProgressStoreTests
     [Fact]
     public void UnlocksLevelsAndMode()
     {
-        GameFixture.StartHome();
+        Start();
         Assert.True(CoreData.IsOpenBall(0) && CoreData.IsOpenTheme(0));
         Host.Run(() => { CoreData.SetOpenBall(3); CoreData.SetOpenBall(5, false); CoreData.SetOpenBall(3); });
         Assert.Equal(",3,,5,", PlayerPrefs.GetString("balls"));

@@ -15,6 +15,9 @@ namespace Firebase.Database
     {
         public static FirebaseDatabase DefaultInstance { get; } = new FirebaseDatabase();
 
+        // A setting for tests: when set, reads fail with this error, as when the server is out of reach.
+        public static string ReadError;
+
         object root;
 
         public DatabaseReference RootReference
@@ -163,6 +166,10 @@ namespace Firebase.Database
 
         public Task<DataSnapshot> GetValueAsync()
         {
+            if (FirebaseDatabase.ReadError != null)
+            {
+                return Task.FromException<DataSnapshot>(new Exception(FirebaseDatabase.ReadError));
+            }
             object value = db.Get(path);
             Dictionary<string, object> node = value as Dictionary<string, object>;
             if (node != null && (byValue || start != null || end != null || first > 0 || last > 0))

@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using System.Linq;
+using Facebook.Unity;
+using Firebase.Auth;
+using Firebase.Database;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Job 16: Facebook login and the cloud profile (CoreUser, UserEntry, FirebaseSDK, LeaderBoardUI).
+public class CloudProfileTests
+{
+    static DatabaseReference Root => FirebaseDatabase.DefaultInstance.RootReference;
+
+    static object Db(string path) => Root.Child(path).GetValueAsync().Result.Value;
+
+    // Logged out, an empty database, and a friend who played before.
+    static void ResetServices()
+    {
+        FB.LogOut();
+        FB.FriendIds = new List<string> { "f1" };
+        FirebaseAuth.DefaultInstance.SignOut();
+        FirebaseDatabase.ReadError = null;
+        Root.RemoveValueAsync();
+        Root.UpdateChildrenAsync(new Dictionary<string, object> { ["Links/f1"] = "au1", ["Users/au1/score/Total"] = 500, ["LeaderBoards/Total/au1"] = 500 });
+    }
+
+    static void Login()
+    {
+        Host.Run(() => GameObject.Find("LoginButton").GetComponent<Button>().onClick.Invoke());
+        Assert.True(Host.RunUntil(() => CoreUser.instance.loadedFriend));
+        Host.RunSeconds(2);
+    }
+
+    [Fact]
+    public void NewUserLogsInGetsProfileFriendsAndRanks()
+    {
+        ResetServices();
+        GameFixture.StartHome();
+        Host.Run(() => CoreData.SetBestScore(120, "song1.mp3"));
+        Login();
+        UserEntry me = CoreUser.instance.user;
+        Assert.Contains("TopBar/Diamonds/Text: 65", Scenes.Screen());
+        Assert.Equal(me.auId, Db("Links/" + FB.UserId));
+        Assert.NotNull(Db("Users/" + me.auId + "/createdDate"));
+        Assert.Contains("\"diamonds\":15", (string)Db("Users/" + me.auId + "/gameData"));
+        Assert.Equal(120L, Db("LeaderBoards/Total/" + me.auId));
+        Assert.Equal(new[] { "au1", me.auId }, CoreUser.instance.GetFriendList("Total").Select(u => u.auId));
+        Assert.Equal(2, me.ranks["Total"]);
+        Assert.Contains("HomeManager/Home/LeaderBoardUI/Title: " + LocalizationManager.instance.GetLocalizedValue("SHARE_YOUR_FRIENDS"), Scenes.Screen());
+        // A second tap while signed in does nothing.
+        Host.Run(() => GameObject.Find("LoginButton").GetComponent<Button>().onClick.Invoke());
+        Assert.False(SceneFader.instance.overlay.gameObject.activeSelf);
+
+        // A play's end reports the score: the best is kept on the device, the boards and the user.
+        Host.Run(() => HomeManager.instance.Play());
+        Assert.True(Host.RunUntil(() => GameController.c != null && Ball.b != null, 6000));
+        Host.RunSeconds(1);
+        Host.Run(() => { for (int i = 0; i < 600; i++) GameController.c.Hit(); GameController.c.GameOver(); });
+        Assert.Equal(600, CoreData.GetBestScore());
+        Assert.Equal(600L, Db("LeaderBoards/Total/" + me.auId));
+        Assert.Equal(600L, Db("Users/" + me.auId + "/score/Total"));
+        Assert.Equal(1, me.ranks["Total"]);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ExistingUserIsRestoredOnAnotherDevice()
+    {
+        ResetServices();
+        GameFixture.StartHome();
+        Login();
+        Host.Run(() =>
+        {
+            CoreData.instance.SetDiamonds(300);
+            CoreData.SetGameLevel(4);
+            CoreData.SetOpenBall(3);
+            CoreData.SetOpenSong("song3.mp3");
+            PlayerPrefs.SetInt("achievement_UNLOCK_BALL_5", (int)AchievementStatus.RECEIVED);
+            CoreData.instance.UpdateAchievement();
+        });
+        Host.Pause(true);
+        string au = CoreUser.instance.user.auId;
+
+        // Another device: nothing stored there, the Facebook token kept; the profile comes after FB.Init.
+        GameFixture.StartHome();
+        Assert.True(Host.RunUntil(() => CoreUser.instance.loadedFriend));
+        Assert.Equal(au, CoreUser.instance.user.auId);
+        Assert.Contains("TopBar/Diamonds/Text: 300", Scenes.Screen());
+        Assert.Equal(4, CoreData.GetGameLevel());
+        Assert.True(CoreData.IsOpenBall(3));
+        Assert.Equal(SONGTYPE.OPEN, CoreData.GetSongType("song2.mp3", "LOCK"));
+        Assert.Equal(SONGTYPE.OPEN, CoreData.GetSongType("song3.mp3", "LOCK"));
+        Assert.Equal(AchievementStatus.RECEIVED, CoreData.instance.achievementList.First(a => a.type == AchievementType.UNLOCK_BALL_5).status);
+        // The level only rises.
+        Host.Run(() => { CoreData.SetGameLevel(9); CoreUser.instance.user.RestoreGameData(); });
+        Assert.Equal(9, CoreData.GetGameLevel());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void FailedLoadClearsUserThenBoardsAnswerQueriesAndDelete()
+    {
+        ResetServices();
+        GameFixture.StartHome();
+        FirebaseDatabase.ReadError = "Permission denied";
+        Host.Run(() => CoreUser.instance.FacebookLogin());
+        Host.RunSeconds(1);
+        Assert.Null(CoreUser.instance.user);
+        Assert.Contains(Scenes.Screen(), l => l.EndsWith("Message: Can't load the user. Please restart the game!"));
+        // Signed out, a score stays on the device.
+        FirebaseDatabase.ReadError = null;
+        Host.Run(() => CoreUser.instance.ReportScore(200, "song1.mp3"));
+        Assert.Equal(200, CoreData.GetBestScore());
+        Assert.Single((Dictionary<string, object>)Db("LeaderBoards/Total"));
+
+        // The next sign-in checks no cloud profile and gives no diamonds.
+        Login();
+        string au = CoreUser.instance.user.auId;
+        Assert.Contains("TopBar/Diamonds/Text: 15", Scenes.Screen());
+        Assert.Equal(200L, Db("LeaderBoards/Total/" + au));
+
+        Root.UpdateChildrenAsync(new Dictionary<string, object> { ["LeaderBoards/Total/au2"] = 50, ["LeaderBoards/Total/au3"] = 900 });
+        List<UserEntry> top = null;
+        var query = new Dictionary<FirebaseSDK.QUERY_KEY, object> { [FirebaseSDK.QUERY_KEY.OrderByValue] = null, [FirebaseSDK.QUERY_KEY.StartAt] = 100, [FirebaseSDK.QUERY_KEY.LimitToLast] = 2 };
+        Host.Run(() => FirebaseSDK.instance.GetValues("LeaderBoards/Total", query, t => top = t.Result.Children.Select((c, i) => new UserEntry(c, "Total", i + 1)).ToList()));
+        Assert.Equal(new[] { "au1", "au3" }, top.Select(u => u.auId));
+        Assert.Equal(new[] { 500, 900 }, top.Select(u => u.scores["Total"]));
+
+        Host.Run(() => CoreUser.instance.user.Delete());
+        Assert.Null(Db("Users/" + au));
+        Assert.Null(Db("LeaderBoards/Total/" + au));
+        Assert.Equal(500L, Db("LeaderBoards/Total/au1"));
+        Assert.Empty(Host.Errors);
+    }
+}
