@@ -260,6 +260,7 @@ public class SceneFader : MonoBehaviour
             // update song length
             SuperpoweredSDK.instance.UpdateMusicLength();
             // load note now
+            CoreData.SetCurrentSong(song);
             RemoteFilesData.instance.LoadCurrentNoteData();
             if (newData)
             {
@@ -267,10 +268,6 @@ public class SceneFader : MonoBehaviour
             }
         }
 
-        if (song != null)
-        {
-            CoreData.SetCurrentSong(song);
-        }
         async.allowSceneActivation = true;
     }
 

@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using Firebase.Analytics;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Job 17: analytics (AnalyticHelper, UserProperties): sessions, pause time, locations and popups, button
+// clicks queued under their location and sent to Firebase Analytics in batches, saved counters.
+public class AnalyticsTests
+{
+    static void Tap(GameObject button)
+    {
+        Host.Run(() => button.GetComponent<Button>().onClick.Invoke());
+        Host.RunSeconds(1);
+    }
+
+    [Fact]
+    public void SessionsLocationsAndQueuedClicksReachFirebase()
+    {
+        GameFixture.StartHome();
+        AnalyticHelper a = AnalyticHelper.instance;
+        Assert.Equal(1, a.sessionID);
+        Assert.Equal("HOME", a.GetCurrentLocation());
+
+        // A popup is the location while open; its click is queued under it.
+        Tap(TopBar.instance.diamondContainer);
+        Assert.Equal("SHOP", a.GetCurrentLocation());
+        Assert.Equal("SHOP", AnalyticHelper.queueData.Single().Key);
+        Tap(Shop.instance.transform.Find("Window/Package0").gameObject);
+        Host.Run(() => Shop.instance.Close());
+        Assert.Equal("HOME", a.GetCurrentLocation());
+
+        // The 21st queued click sends them all.
+        for (int i = 0; i < 20; i++)
+        {
+            Assert.Empty(FirebaseAnalytics.Logged);
+            Tap(GameObject.Find("SettingsButton"));
+        }
+        Assert.Empty(AnalyticHelper.queueData);
+        Assert.Equal(new[] { "SHOP", "HOME", "SETTINGS" }, FirebaseAnalytics.Logged.Select(e => e.Key).Distinct());
+        Assert.Equal(21, FirebaseAnalytics.Logged.Count);
+        Assert.Equal(new object[] { "SHOP", "Button_Shop" }, FirebaseAnalytics.Logged[0].Value.Select(p => p.Value));
+
+        // A pause saves the session time and the counters (the free video watched in the shop); a short break keeps the session, 30 minutes
+        // away start a new one.
+        Host.Pause(true);
+        Assert.InRange(PlayerPrefs.GetFloat("Session_Duration"), 0, 60);
+        Assert.Equal(1, PlayerPrefs.GetInt("up_videoads_finish"));
+        Host.Pause(false);
+        Assert.Equal(1, a.sessionID);
+        Host.Pause(true);
+        a.lastActiveTime = DateTime.Now.AddMinutes(-31);
+        Host.Pause(false);
+        Assert.Equal(2, PlayerPrefs.GetInt("Session_ID"));
+        Assert.Empty(Host.Errors);
+    }
+}

@@ -27,7 +27,7 @@ public class BallShopTests
         Host.Run(() => { CoreData.instance.SetDiamonds(60); list.Click(1); });
         Assert.Equal(10, CoreData.instance.GetDiamonds());
         Assert.True(CoreData.IsOpenBall(1) && CoreData.GetSelectedBall() == 1 && On(1, "Select") && !On(1, "Lock"));
-        Assert.True(PlayerPrefs.GetString("balls").Contains(",1,"));
+        Assert.Contains(",1,", PlayerPrefs.GetString("balls"));
         Assert.True(Host.RunUntil(() => GameController.c != null));
 
         // The video ball opens when the rewarded ad calls back.

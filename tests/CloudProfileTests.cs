@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
-using Firebase.Auth;
 using Firebase.Database;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,14 +13,10 @@ public class CloudProfileTests
 
     static object Db(string path) => Root.Child(path).GetValueAsync().Result.Value;
 
-    // Logged out, an empty database, and a friend who played before.
-    static void ResetServices()
+    // A friend who played before (StartHome leaves no one signed in and an empty database).
+    static void AddFriend()
     {
-        FB.LogOut();
-        FB.FriendIds = new List<string> { "f1" };
-        FirebaseAuth.DefaultInstance.SignOut();
-        FirebaseDatabase.ReadError = null;
-        Root.RemoveValueAsync();
+        FB.FriendIds.Add("f1");
         Root.UpdateChildrenAsync(new Dictionary<string, object> { ["Links/f1"] = "au1", ["Users/au1/score/Total"] = 500, ["LeaderBoards/Total/au1"] = 500 });
     }
 
@@ -35,8 +30,8 @@ public class CloudProfileTests
     [Fact]
     public void NewUserLogsInGetsProfileFriendsAndRanks()
     {
-        ResetServices();
         GameFixture.StartHome();
+        AddFriend();
         Host.Run(() => CoreData.SetBestScore(120, "song1.mp3"));
         Login();
         UserEntry me = CoreUser.instance.user;
@@ -67,7 +62,6 @@ public class CloudProfileTests
     [Fact]
     public void ExistingUserIsRestoredOnAnotherDevice()
     {
-        ResetServices();
         GameFixture.StartHome();
         Login();
         Host.Run(() =>
@@ -83,8 +77,11 @@ public class CloudProfileTests
         string au = CoreUser.instance.user.auId;
 
         // Another device: nothing stored there, the Facebook token kept; the profile comes after FB.Init.
-        GameFixture.StartHome();
-        Assert.True(Host.RunUntil(() => CoreUser.instance.loadedFriend));
+        Host.Reset();
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
+        Scenes.RegisterFor(data);
+        Host.Start(data, "Init");
+        Assert.True(Host.RunUntil(() => Scenes.HomeShown() && CoreUser.instance.loadedFriend));
         Assert.Equal(au, CoreUser.instance.user.auId);
         Assert.Contains("TopBar/Diamonds/Text: 300", Scenes.Screen());
         Assert.Equal(4, CoreData.GetGameLevel());
@@ -101,8 +98,8 @@ public class CloudProfileTests
     [Fact]
     public void FailedLoadClearsUserThenBoardsAnswerQueriesAndDelete()
     {
-        ResetServices();
         GameFixture.StartHome();
+        AddFriend();
         FirebaseDatabase.ReadError = "Permission denied";
         Host.Run(() => CoreUser.instance.FacebookLogin());
         Host.RunSeconds(1);

@@ -9,11 +9,18 @@ using Xunit;
 
 public static class GameFixture
 {
-    // Resets the engine, registers the scenes with a fresh temporary data folder, starts "Init" and runs
+    // Resets the engine and the services' stand-ins (no one signed in, an empty database, no records),
+    // registers the scenes with a fresh temporary data folder, starts "Init" and runs
     // until Home shows. Returns the data folder.
     public static string StartHome()
     {
         Host.Reset();
+        Facebook.Unity.FB.LogOut();
+        Facebook.Unity.FB.FriendIds.Clear();
+        Firebase.Auth.FirebaseAuth.DefaultInstance.SignOut();
+        Firebase.Database.FirebaseDatabase.DefaultInstance.RootReference.RemoveValueAsync();
+        Firebase.Analytics.FirebaseAnalytics.Logged.Clear();
+        AnalyticHelper.queueData.Clear();
         string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Scenes.RegisterFor(data);
         Host.Start(data, "Init");

@@ -98,10 +98,10 @@ public class HomeTests
         Assert.True(Shows("TopBar/Diamonds/Text: 15"));
         Assert.Empty(Host.Errors);
 
+        // New art is flipped in the remote settings; Home then reloads with it.
         Host.Run(HomeManager.instance.AdminButton_click);
         Host.RunFrames(1);
-        tap = path => Host.Run(() => DevInfo.instance.transform.Find("Window/" + path).GetComponent<Button>().onClick.Invoke());
-        tap("Menu/Neon");
+        Host.Run(DevInfo.instance.Neon_Click);
         Assert.True(RemoteCfg.GetBool(RemoteCfg.Key.Enable_NewArt));
     }
 }

@@ -84,6 +84,7 @@ public class PopupTests
     [Fact]
     public void RateUsFromTheSecondSessionAndExitQuits()
     {
+        // none in session 1; shown from 2; Later skips the next session; after Rate never again
         string data = GameFixture.StartHome();
         Assert.Null(View("RateUs"));
         Restart(data);
@@ -108,8 +109,14 @@ public class PopupTests
         foreach (string name in new[] { "MessagePopup", "Shop", "Tips", "DevInfo", "FreeVideo", "LanguageSelection",
             "FileSelector", "DailyGift", "RateUs", "Credit", "EasterEvent" })
             Host.Run(() => Assert.NotNull(Util.ShowPopUp(name).GetComponent<PopupUI>()));
-        Host.Run(() => UnityEngine.Object.Instantiate(Util.GetContinueUI(), TopBar.instance.transform).SetActive(true));
         Host.RunSeconds(1);
+        Assert.Empty(Host.Errors);
+        // UIController loads Util.GetContinueUI's view in the game; it shows after losing
+        Send("Play");
+        Assert.True(Host.RunUntil(() => UIController.ui != null && !SceneFader.instance.canvas.activeSelf));
+        Host.Run(() => UIController.ui.continueui.SetActive(true));
+        Host.RunSeconds(1);
+        Assert.Contains("UIController/ContinueUI1(Clone)/ContinueText: Continue?", Scenes.Screen());
         Assert.Empty(Host.Errors);
     }
 }

@@ -1,0 +1,80 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Job 19: the music, both ways the flag chooses (the Superpowered device and an AudioSource), and the
+// home music (GroundMusic).
+public class MusicTests
+{
+    [Fact]
+    public void MusicPlaysBothWays()
+    {
+        GameFixture.StartHome();
+        SuperpoweredSDK sdk = SuperpoweredSDK.instance;
+        string song = Path.Combine(System.AppContext.BaseDirectory, "content", "song1.mp3");
+        foreach (bool superpowered in new[] { true, false })
+        {
+            Configuration.instance.isSuperpowered = superpowered;
+            Host.Run(() => sdk.LoadMusic(song));
+            Assert.True(Host.RunUntil(sdk.IsReady, 5));
+            sdk.UpdateMusicLength();
+            Assert.Equal(0.522f, sdk.musicLength, 3);
+            Host.Run(() => { sdk.SetSpeed(2); sdk.SetPosition(0.02f); });
+            Host.RunFrames(1);
+            Assert.True(sdk.IsPlaying());
+            Assert.Equal(0.06f, sdk.GetPosition(), 3);
+            Host.Run(() => { sdk.SetSpeed(1); sdk.PauseMusic(); });
+            Host.RunFrames(2);
+            Assert.False(sdk.IsPlaying());
+            Assert.Equal(0.06f, sdk.GetPosition(), 3);
+            Host.Run(() => sdk.SmoothPlay(0.1f, 0.8f));
+            Host.RunFrames(2);
+            Assert.True(sdk.IsPlaying());
+            Assert.Equal(0.48f, sdk.GetVolume(), 3);
+            Host.RunFrames(4);
+            Assert.Equal(0.8f, sdk.GetVolume(), 3);
+            Host.Run(() => sdk.SmoothPause(0.1f, false));
+            Host.RunFrames(6);
+            Assert.False(sdk.IsPlaying());
+            Assert.Equal(0f, sdk.GetVolume());
+            Assert.Equal(0f, superpowered ? Android.MusicPlay.Volume : sdk.GetComponent<AudioSource>().volume);
+        }
+
+        // A missing file never gets ready.
+        Configuration.instance.isSuperpowered = true;
+        Host.Run(() => sdk.LoadMusic(song + ".missing"));
+        Host.RunFrames(3);
+        Assert.False(sdk.IsReady());
+
+        // BPM text "bpm|first beat ms"; none or bad gives 120 from 0.
+        Assert.Equal(new[] { 128f, (0.5f + 0.835f * 60 / 128) % (60f / 128) }, sdk.ParseBPM("128|500"));
+        Assert.Equal(new[] { 120f, 0f }, sdk.ParseBPM("x|1"));
+        Assert.Equal(new[] { 120f, 0f }, sdk.GetBPM(song));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void HomeMusicPlaysTheDownloadedSongAndAppPausePausesIt()
+    {
+        GameFixture.StartHome();
+        SuperpoweredSDK sdk = SuperpoweredSDK.instance;
+        Host.Run(() => HomeManager.instance.Play());
+        Assert.True(Host.RunUntil(() => GameController.c != null && !SceneFader.instance.canvas.activeSelf));
+        Host.Run(() => GameController.c.OffGame());
+        Assert.True(Host.RunUntil(Scenes.HomeShown));
+        Host.RunSeconds(1);
+        Assert.True(sdk.IsPlaying());
+        Assert.Equal(1f, sdk.GetVolume());
+        Host.RunSeconds(1);
+        Assert.True(sdk.IsPlaying());
+
+        Host.Pause(true);
+        Assert.False(sdk.IsPlaying());
+        Host.Pause(false);
+        Assert.True(sdk.IsPlaying());
+
+        Host.Run(() => HomeManager.instance.Play());
+        Assert.False(sdk.IsPlaying());
+        Assert.Empty(Host.Errors);
+    }
+}
