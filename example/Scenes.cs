@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEditor.Events;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -159,11 +160,12 @@ public static class Scenes
         list.upButton.SetActive(false);
     }
 
-    // A row template: copies of it are the rows (a tap is SongItem.OnClick on the row).
+    // A row template: copies of it are the rows; its button's call is kept by Instantiate, as in a scene.
     static GameObject SongRow(string name, GameObject content)
     {
         SongItem item = Add<SongItem>(name, content);
         item.nameText = Label("Name", item.gameObject);
+        UnityEventTools.AddPersistentListener(item.gameObject.AddComponent<Button>().onClick, item.OnClick);
         item.gameObject.SetActive(false);
         return item.gameObject;
     }
@@ -232,7 +234,7 @@ public static class Scenes
         return image;
     }
 
-    static void TopBar()
+    static TopBar TopBar()
     {
         TopBar bar = Obj("TopBar").AddComponent<TopBar>();
         GameObject b = bar.gameObject;
@@ -246,11 +248,12 @@ public static class Scenes
         Tap("FreeVideo", b, bar.ShowFreeVideo);
         // Popups open here (Util.ShowPopUp).
         bar.overlayCanvas = Obj("OverlayCanvas", b);
+        return bar;
     }
 
     static void Theme1()
     {
-        Obj("GameController").AddComponent<GameController>();
+        GameController controller = Obj("GameController").AddComponent<GameController>();
         Obj("Spawner").AddComponent<Spawner>();
         Obj("Ball").AddComponent<Ball>();
 
@@ -261,6 +264,7 @@ public static class Scenes
         ui.gameover.SetActive(false);
 
         LevelUI level = Obj("LevelUI").AddComponent<LevelUI>();
+        controller.levelUI = level;
         GameObject l = level.gameObject;
         level.levelBar = Obj("LevelBar", l);
         level.progressBar = Add<Image>("Progress", level.levelBar);
@@ -277,7 +281,13 @@ public static class Scenes
         mode.gameObject.AddComponent<Button>().onClick.AddListener(level.SwitchMode);
         level.selectModeText = Label("Text", mode.gameObject);
 
-        TopBar();
+        // The score milestones' art: the point effect and the emo faces.
+        TopBar bar = TopBar();
+        bar.emoImage = Add<Image>("Emo", bar.gameObject);
+        bar.emoImage.gameObject.SetActive(false);
+        bar.emoList = new Sprite[3];
+        bar.emoAnim = bar.emoImage.gameObject.AddComponent<ParticleSystem>();
+        bar.effectPointScore = bar.gameObject.AddComponent<ParticleSystem>();
     }
 
     static GameObject Obj(string name, GameObject parent = null, bool active = true)

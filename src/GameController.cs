@@ -14,6 +14,7 @@ public class GameController : MonoBehaviour
     public bool isLevel;
     public bool isSwitchingLevel;
     public int bonusScore;
+    public LevelUI levelUI;
     int score;
     List<GameSubscriber> subscribers = new List<GameSubscriber>();
     static bool played;
@@ -84,6 +85,26 @@ public class GameController : MonoBehaviour
         Spawner.s.spawnCount++;
         TopBar.instance.UpdateScore(score);
         subscribers.ForEach(s => s.onGame());
+        if (isLevel && !isSwitchingLevel && Ball.b.hitCount >= Spawner.s.endGameTrigger)
+        {
+            StartCoroutine(PassLevel());
+        }
+    }
+
+    /// <summary>
+    /// Every tile of the level is hit: the level is passed, and the next one goes on from its start.
+    /// </summary>
+    IEnumerator PassLevel()
+    {
+        isSwitchingLevel = true;
+        levelUI.PassLevelEffect();
+        CoreData.IncreaseGameLevel();
+        yield return new WaitForSeconds(1f);
+        Ball.b.hitCount = 0;
+        isSwitchingLevel = false;
+        levelUI.NewLevelEffect();
+        yield return new WaitForSeconds(1f);
+        levelUI.SetUI();
     }
 
     public void GameOver()

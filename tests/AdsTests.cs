@@ -44,11 +44,13 @@ public class AdsTests
         int diamonds = CoreData.instance.GetDiamonds();
         Reward(VIDEOREWARD.X2DIAMOND);
         Assert.Equal(diamonds + 40, CoreData.instance.GetDiamonds());
+        GameController game = GameController.c;
         Reward(VIDEOREWARD.UNLOCKSONG);
         Assert.Equal(SONGTYPE.OPEN, CoreData.GetSongType("song3.mp3", "LOCK"));
 
         // A skipped video while the continue offer shows: the message, then game over.
-        Assert.True(Host.RunUntil(() => CoreData.instance.GetCurrentSong().path == "song3.mp3" && GameController.c != null && UIController.ui != null));
+        Assert.True(Host.RunUntil(() => GameController.c != null && GameController.c != game && !SceneFader.instance.canvas.activeSelf));
+        Assert.Equal("song3.mp3", CoreData.instance.GetCurrentSong().path);
         Host.RunFrames(2);
         Host.Run(() => { GameController.c.StartGame(); GameController.c.GameOver(); });
         Host.Run(() => GameObject.Find("AdsManager").SendMessage("RewardedVideoAdSkipped"));

@@ -42,8 +42,8 @@ public class AnalyticsTests
         Assert.Equal(21, FirebaseAnalytics.Logged.Count);
         Assert.Equal(new object[] { "SHOP", "Button_Shop" }, FirebaseAnalytics.Logged[0].Value.Select(p => p.Value));
 
-        // A pause saves the session time and the counters (the free video watched in the shop); a short break keeps the session, 30 minutes
-        // away start a new one.
+        // A pause saves the session time and the counters (the shop's free video was watched); a short
+        // break keeps the session, 30 minutes away start a new one.
         Host.Pause(true);
         Assert.InRange(PlayerPrefs.GetFloat("Session_Duration"), 0, 60);
         Assert.Equal(1, PlayerPrefs.GetInt("up_videoads_finish"));

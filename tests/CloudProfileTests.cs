@@ -51,7 +51,7 @@ public class CloudProfileTests
         Host.Run(() => HomeManager.instance.Play());
         Assert.True(Host.RunUntil(() => GameController.c != null && Ball.b != null, 6000));
         Host.RunSeconds(1);
-        Host.Run(() => { for (int i = 0; i < 600; i++) GameController.c.Hit(); GameController.c.GameOver(); });
+        Host.Run(() => { GameController.c.StartGame(); for (int i = 0; i < 600; i++) GameController.c.Hit(); GameController.c.GameOver(); });
         Assert.Equal(600, CoreData.GetBestScore());
         Assert.Equal(600L, Db("LeaderBoards/Total/" + me.auId));
         Assert.Equal(600L, Db("Users/" + me.auId + "/score/Total"));

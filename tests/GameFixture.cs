@@ -19,6 +19,7 @@ public static class GameFixture
         Facebook.Unity.FB.FriendIds.Clear();
         Firebase.Auth.FirebaseAuth.DefaultInstance.SignOut();
         Firebase.Database.FirebaseDatabase.DefaultInstance.RootReference.RemoveValueAsync();
+        Firebase.Database.FirebaseDatabase.ReadError = null;
         Firebase.Analytics.FirebaseAnalytics.Logged.Clear();
         AnalyticHelper.queueData.Clear();
         string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

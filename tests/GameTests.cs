@@ -84,9 +84,8 @@ public class GameTests
         GameFixture.StartHome();
         PlayerPrefs.SetInt("bestscoreTotal", 1200);
         GameController game = Play("Play");
-        var screen = Scenes.Screen();
         Assert.Equal(new[] { "LevelUI/LevelBar/Current: 1", "LevelUI/LevelBar/Next: 2", "LevelUI/SongName: Song: First Light",
-            "LevelUI/SelectMode/Text: GAME MODE:\\nLEVELS", "TopBar/Score/Text: 0" }, screen);
+            "LevelUI/SelectMode/Text: GAME MODE:\\nLEVELS", "TopBar/Score/Text: 0" }, Scenes.Screen());
         Host.RunSeconds(2);
         Assert.Contains("LevelUI/BestScore: Best: 1,200", Scenes.Screen());
 
@@ -98,13 +97,18 @@ public class GameTests
         Host.RunSeconds(1);
         Assert.Equal(0.2f, level.progressBar.fillAmount, 2);
 
-        // Milestones: from 1000 the point effect, from 3000 the emo (art bound here until Scenes.cs has it).
+        // The level's last tile passes it; the next level goes on.
+        Host.Run(() => { while (game.GetScore() < Spawner.s.endGameTrigger) game.Hit(); });
+        Host.RunSeconds(0.8f);
+        Assert.Contains("LevelUI/NewLevel: Level 1 passed!", Scenes.Screen());
+        Assert.Equal(2, CoreData.GetGameLevel());
+        Host.RunSeconds(0.5f);
+        Assert.Equal("New level!", level.newLevelText.text);
+        Host.RunSeconds(1.5f);
+        Assert.Contains("LevelUI/LevelBar/Current: 2", Scenes.Screen());
+
+        // Milestones: from 1000 the point effect, from 3000 the emo.
         TopBar bar = TopBar.instance;
-        bar.emoImage = new GameObject("Emo").AddComponent<Image>();
-        bar.emoList = new Sprite[2];
-        bar.emoAnim = bar.emoImage.gameObject.AddComponent<ParticleSystem>();
-        bar.effectPointScore = bar.gameObject.AddComponent<ParticleSystem>();
-        bar.emoImage.gameObject.SetActive(false);
         Host.Run(() => { while (game.GetScore() < 999) game.Hit(); });
         Assert.False(bar.effectPointScore.isPlaying);
         Host.Run(() => game.Hit());
@@ -114,11 +118,6 @@ public class GameTests
         Assert.True(bar.emoImage.gameObject.activeSelf);
         Assert.Equal("3,000", bar.scoreText.text);
 
-        Host.Run(() => level.PassLevelEffect());
-        Host.RunSeconds(1);
-        Assert.Contains("LevelUI/NewLevel: Level 1 passed!", Scenes.Screen());
-        Host.Run(() => level.NewLevelEffect());
-        Assert.Equal("New level!", level.newLevelText.text);
         Host.Run(() => game.GameOver());
         Assert.False(level.newLevelText.gameObject.activeSelf);
         Assert.Equal(3000, CoreData.GetBestScore());
@@ -130,7 +129,7 @@ public class GameTests
         Play("SelectMode");
         Assert.False(CoreData.IsLevelMode());
         Assert.Contains("LevelUI/SelectMode/Text: GAME MODE:\\nENDLESS", Scenes.Screen());
-        Assert.Contains("LevelUI/EndlessLevel/Text: 1", Scenes.Screen());
+        Assert.Contains("LevelUI/EndlessLevel/Text: " + CoreData.GetGameLevel(), Scenes.Screen());
         Assert.Empty(Host.Errors);
     }
 }

@@ -101,7 +101,11 @@ public class HomeTests
         // New art is flipped in the remote settings; Home then reloads with it.
         Host.Run(HomeManager.instance.AdminButton_click);
         Host.RunFrames(1);
+        HomeManager old = HomeManager.instance;
         Host.Run(DevInfo.instance.Neon_Click);
         Assert.True(RemoteCfg.GetBool(RemoteCfg.Key.Enable_NewArt));
+        Assert.True(Host.RunUntil(() => HomeManager.instance != old && Scenes.HomeShown()));
+        Host.RunFrames(1);
+        Assert.Empty(Host.Errors);
     }
 }

@@ -109,3 +109,16 @@ namespace UnityEngine.Events
         }
     }
 }
+
+namespace UnityEditor.Events
+{
+    // Stand-in for the Unity editor's wiring of a button in a scene: a persistent call, which Instantiate
+    // keeps and points at the copy's script (the host's scene set-up uses it). Not Unity's code.
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent e, UnityEngine.Events.UnityAction call)
+        {
+            e.calls.Add(((UnityEngine.Object)call.Target, call.Method.Name, null));
+        }
+    }
+}
