@@ -22,6 +22,7 @@ while ((line = Console.ReadLine()) != null)
 {
     string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
     if (w.Length == 0) continue;
+    if (Console.IsInputRedirected) Console.WriteLine("> " + line);
     switch (w[0])
     {
         case "quit": Host.Quit(); return;
