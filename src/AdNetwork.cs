@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public abstract class AdNetwork : MonoBehaviour
 {
-    public enum BANNER_STATUS { NONE, LOADED, FAILED }
+    public enum BANNER_STATUS { LOADED, FAILED }
 
     public abstract void loadBanner();
     public abstract bool isInterstitialVideoAvailable();

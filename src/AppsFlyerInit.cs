@@ -22,7 +22,7 @@ public class AppsFlyerInit : MonoBehaviour
 
     public static void TrackAdBanner(KEY key)
     {
-        Track(key, new Dictionary<string, string>());
+        TrackAd(key);
     }
 
     public static void TrackLvl()

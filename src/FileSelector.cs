@@ -21,7 +21,7 @@ public class FileSelector : PopupUI
         ShowFolder(Util.GetAndroidExternalStoragePath());
     }
 
-    public void ShowFolder(string folder)
+    void ShowFolder(string folder)
     {
         foreach (GameObject go in rows)
         {
@@ -58,7 +58,7 @@ public class FileSelector : PopupUI
         return go.GetComponent<Button>();
     }
 
-    public void AddSong(string path)
+    void AddSong(string path)
     {
         float[] bpm = SuperpoweredSDK.instance.GetBPM(path);
         Item item = new Item();

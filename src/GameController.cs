@@ -13,7 +13,6 @@ public class GameController : MonoBehaviour
     public bool game;
     public bool isLevel;
     public bool isSwitchingLevel;
-    public int bonusScore;
     public LevelUI levelUI;
     int score;
     List<GameSubscriber> subscribers = new List<GameSubscriber>();
@@ -48,9 +47,10 @@ public class GameController : MonoBehaviour
         return score;
     }
 
+    // The bonus comes from the tile hopping, which is not written.
     public int GetBonusScore()
     {
-        return bonusScore;
+        return 0;
     }
 
     public void addSubcriber(GameSubscriber subscriber)
@@ -58,7 +58,7 @@ public class GameController : MonoBehaviour
         subscribers.Add(subscriber);
     }
 
-    public void PrepareGame()
+    void PrepareGame()
     {
         game = false;
         score = 0;
@@ -66,6 +66,14 @@ public class GameController : MonoBehaviour
         Ball.b.hitCount = 0;
         Spawner.s.spawnCount = 0;
         TopBar.instance.GamePrepare();
+        if (isLevel)
+        {
+            levelUI.SetUI();
+        }
+        else
+        {
+            levelUI.SetEndless();
+        }
         subscribers.ForEach(s => s.gamePrepare());
     }
 

@@ -69,7 +69,6 @@ public class LevelUI : MonoBehaviour, GameSubscriber
 
     public void gamePrepare()
     {
-        if (GameController.c.isLevel) SetUI(); else SetEndless();
         StartCoroutine(this.ZoomEffect(this.songNameText.gameObject, 0f, 1f, 0f, 0f));
         StartCoroutine(this.ZoomEffect(this.songNameText.gameObject, 1f, 0f, 2f, 0.1f));
         if(CoreData.GetBestScore() > 0)

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Lays the tiles; a level ends after endGameTrigger hits.
+/// The tiles' counts (the spawning itself is not written): a level ends after endGameTrigger hits.
 /// </summary>
 public class Spawner : MonoBehaviour
 {

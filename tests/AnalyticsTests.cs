@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Firebase.Analytics;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // Job 17: analytics (AnalyticHelper, UserProperties): sessions, pause time, locations and popups, button
@@ -11,7 +10,7 @@ public class AnalyticsTests
 {
     static void Tap(GameObject button)
     {
-        Host.Run(() => button.GetComponent<Button>().onClick.Invoke());
+        GameFixture.Tap(button.transform);
         Host.RunSeconds(1);
     }
 

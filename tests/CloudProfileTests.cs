@@ -3,7 +3,6 @@ using System.Linq;
 using Facebook.Unity;
 using Firebase.Database;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // Job 16: Facebook login and the cloud profile (CoreUser, UserEntry, FirebaseSDK, LeaderBoardUI).
@@ -22,7 +21,7 @@ public class CloudProfileTests
 
     static void Login()
     {
-        Host.Run(() => GameObject.Find("LoginButton").GetComponent<Button>().onClick.Invoke());
+        GameFixture.Tap(GameObject.Find("LoginButton").transform);
         Assert.True(Host.RunUntil(() => CoreUser.instance.loadedFriend));
         Host.RunSeconds(2);
     }
@@ -44,7 +43,7 @@ public class CloudProfileTests
         Assert.Equal(2, me.ranks["Total"]);
         Assert.Contains("HomeManager/Home/LeaderBoardUI/Title: " + LocalizationManager.instance.GetLocalizedValue("SHARE_YOUR_FRIENDS"), Scenes.Screen());
         // A second tap while signed in does nothing.
-        Host.Run(() => GameObject.Find("LoginButton").GetComponent<Button>().onClick.Invoke());
+        GameFixture.Tap(GameObject.Find("LoginButton").transform);
         Assert.False(SceneFader.instance.overlay.gameObject.activeSelf);
 
         // A play's end reports the score: the best is kept on the device, the boards and the user.
@@ -62,7 +61,7 @@ public class CloudProfileTests
     [Fact]
     public void ExistingUserIsRestoredOnAnotherDevice()
     {
-        GameFixture.StartHome();
+        string data = GameFixture.StartHome();
         Login();
         Host.Run(() =>
         {
@@ -77,11 +76,8 @@ public class CloudProfileTests
         string au = CoreUser.instance.user.auId;
 
         // Another device: nothing stored there, the Facebook token kept; the profile comes after FB.Init.
-        Host.Reset();
-        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
-        Scenes.RegisterFor(data);
-        Host.Start(data, "Init");
-        Assert.True(Host.RunUntil(() => Scenes.HomeShown() && CoreUser.instance.loadedFriend));
+        GameFixture.Restart(data + "-other");
+        Assert.True(Host.RunUntil(() => CoreUser.instance.loadedFriend));
         Assert.Equal(au, CoreUser.instance.user.auId);
         Assert.Contains("TopBar/Diamonds/Text: 300", Scenes.Screen());
         Assert.Equal(4, CoreData.GetGameLevel());

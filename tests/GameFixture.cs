@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,9 +24,30 @@ public static class GameFixture
         Firebase.Analytics.FirebaseAnalytics.Logged.Clear();
         AnalyticHelper.queueData.Clear();
         string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Start(data);
+        return data;
+    }
+
+    // Quits and starts the game again on the player data in data (PlayerPrefs are saved on quit), the
+    // services' stand-ins as they were, on a device in that language.
+    public static void Restart(string data, SystemLanguage device = SystemLanguage.English)
+    {
+        Host.Quit();
+        Host.Reset();
+        Application.systemLanguage = device;
+        Start(data);
+    }
+
+    static void Start(string data)
+    {
         Scenes.RegisterFor(data);
         Host.Start(data, "Init");
         Assert.True(Host.RunUntil(Scenes.HomeShown), "Home did not show");
-        return data;
+    }
+
+    // A player's tap on the button of that object.
+    public static void Tap(Component button)
+    {
+        Host.Run(button.GetComponent<Button>().onClick.Invoke);
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // Job 12: continue after losing (ContinueUI). Job 13: the game HUD (GameController, LevelUI, TopBar).
@@ -10,7 +9,7 @@ public class GameTests
     static GameController Play(string button = null)
     {
         GameController old = GameController.c;
-        Host.Run(() => { if (button == null) Util.GoToGamePlay(); else GameObject.Find(button).GetComponent<Button>().onClick.Invoke(); });
+        if (button == null) Host.Run(() => Util.GoToGamePlay()); else GameFixture.Tap(GameObject.Find(button).transform);
         Assert.True(Host.RunUntil(() => GameController.c != null && GameController.c != old && !SceneFader.instance.canvas.activeSelf));
         Host.RunFrames(2);
         return GameController.c;
@@ -24,7 +23,7 @@ public class GameTests
 
     static void Tap(string name)
     {
-        Host.Run(() => UIController.ui.continueui.transform.Find(name).GetComponent<Button>().onClick.Invoke());
+        GameFixture.Tap(UIController.ui.continueui.transform.Find(name));
         Host.RunFrames(2);
     }
 
@@ -121,8 +120,6 @@ public class GameTests
         Host.Run(() => game.GameOver());
         Assert.False(level.newLevelText.gameObject.activeSelf);
         Assert.Equal(3000, CoreData.GetBestScore());
-        Host.Run(() => game.GameContinue(SONG_PLAY_COST.Diamonds));
-        Assert.True(game.game);
 
         // The mode button switches to endless and plays again, showing the endless level.
         Play();

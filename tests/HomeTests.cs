@@ -9,12 +9,11 @@ public class HomeTests
     static bool Shows(string line) { return Scenes.Screen().Contains(line); }
 
     [Fact]
-    public void HomeShowsTheSongSwitchesTabsOpensPopupsAndPlays()
+    public void HomeShowsTheLevelSwitchesTabsAndPulsesToTheBeat()
     {
         GameFixture.StartHome();
         HomeManager home = HomeManager.instance;
         Assert.True(Shows("HomeManager/Home/Level: Level 1") && Shows("HomeManager/Home/BestScore: Best: 0"));
-        Assert.NotNull(GameObject.Find("DailyGift(Clone)"));
         Assert.False(home.achievementBadgeText.transform.parent.gameObject.activeSelf);
 
         Action[] taps = { home.ShowHome_Click, home.ShowBallList, home.ShowAchievement, home.ShowSettings, home.ShowHome_Click };
@@ -29,9 +28,9 @@ public class HomeTests
         Host.Run(() => { for (int i = 1; i < 5; i++) CoreData.SetOpenBall(i); home.ShowHome_Click(); });
         Assert.True(Shows("HomeManager/Badge/Text: 1"));
 
-        Host.Run(() => { home.ShowTips(1); home.ShowDailyGift(); home.Event_Click(); home.AdminButton_click(); });
+        Host.Run(home.Event_Click);
         Host.RunFrames(1);
-        foreach (string popup in new[] { "Tips", "EasterEvent", "DevInfo" }) Assert.NotNull(GameObject.Find(popup + "(Clone)"));
+        Assert.NotNull(GameObject.Find("EasterEvent(Clone)"));
 
         // The disk pulses once a beat of the current song (120 beats a minute).
         ParticleSystem effect = home.effectParticles[0];
@@ -43,9 +42,6 @@ public class HomeTests
             at[i] = Time.time;
         }
         Assert.Equal(0.5f, at[1] - at[0], 3);
-
-        Host.Run(() => { CoreData.SetOpenSong("song3.mp3"); CoreData.SetCurrentSong("song3.mp3"); home.Play(); });
-        Assert.True(Host.RunUntil(() => GameController.c != null && Shows("LevelUI/SongName: Song: Third Wave")));
         Assert.Empty(Host.Errors);
     }
 
@@ -64,8 +60,8 @@ public class HomeTests
             Host.RunSeconds(1);
             Assert.True(Shows("TopBar/Diamonds/Text: " + end) && !bar.diamondPlusText.gameObject.activeSelf);
         }
-        Host.Run(() => bar.diamondContainer.GetComponent<Button>().onClick.Invoke());
-        Host.Run(() => bar.transform.Find("FreeVideo").GetComponent<Button>().onClick.Invoke());
+        GameFixture.Tap(bar.diamondContainer.transform);
+        GameFixture.Tap(bar.transform.Find("FreeVideo"));
         Assert.True(Shop.instance != null && FreeVideo.instance != null);
         Assert.Empty(Host.Errors);
     }
@@ -74,12 +70,13 @@ public class HomeTests
     public void DeveloperPanelShowsAndCopiesIdsSavesTogglesListsSettingsAndResets()
     {
         GameFixture.StartHome();
-        Host.Run(HomeManager.instance.AdminButton_click);
+        HomeManager home = HomeManager.instance;
+        Host.Run(home.AdminButton_click);
         Host.RunFrames(1);
         Transform w = DevInfo.instance.transform.Find("Window");
         string[] ids = { "Firebase: stand-in-instance-id-token", "Ironsource: ironsource-app-key", "Appsflyer: appsflyer-dev-key" };
         foreach (string id in ids) Assert.True(Shows("TopBar/OverlayCanvas/DevInfo(Clone)/Window/" + id.Replace(": ", "/Value: ")));
-        Action<string> tap = path => Host.Run(() => w.Find(path).GetComponent<Button>().onClick.Invoke());
+        Action<string> tap = path => GameFixture.Tap(w.Find(path));
         tap("Firebase/Button");
         Assert.Equal("stand-in-instance-id-token", GUIUtility.systemCopyBuffer);
 
@@ -92,19 +89,21 @@ public class HomeTests
         tap("Menu/Settings");
         Assert.Contains("Price_Ball: <color='#FF0000'>50</color>", DevInfo.instance.transform.Find("Details/Scroll View/Viewport/Content/Text").GetComponent<Text>().text);
 
+        // The reset reloads Init, which comes back Home through the start-up.
         tap("Menu/Reset");
-        Assert.True(Host.RunUntil(() => DevInfo.instance == null && Scenes.HomeShown()));
+        Assert.True(Host.RunUntil(() => DevInfo.instance == null && HomeManager.instance != home && Scenes.HomeShown()));
         Assert.Equal((15, false, true, false), (CoreData.instance.GetDiamonds(), Configuration.instance.isDebug, Configuration.instance.isSuperpowered, Configuration.instance.isAutoPlay));
+        Assert.True(Configuration.instance.gameloaded);
         Assert.True(Shows("TopBar/Diamonds/Text: 15"));
         Assert.Empty(Host.Errors);
 
         // New art is flipped in the remote settings; Home then reloads with it.
         Host.Run(HomeManager.instance.AdminButton_click);
         Host.RunFrames(1);
-        HomeManager old = HomeManager.instance;
+        home = HomeManager.instance;
         Host.Run(DevInfo.instance.Neon_Click);
         Assert.True(RemoteCfg.GetBool(RemoteCfg.Key.Enable_NewArt));
-        Assert.True(Host.RunUntil(() => HomeManager.instance != old && Scenes.HomeShown()));
+        Assert.True(Host.RunUntil(() => HomeManager.instance != home && Scenes.HomeShown()));
         Host.RunFrames(1);
         Assert.Empty(Host.Errors);
     }

@@ -7,7 +7,7 @@ public class LanguageTests
 {
     const string Settings = "HomeManager/SettingList/Scroll View/Viewport/Content/", Items = "TopBar/OverlayCanvas/LanguageSelection(Clone)/Window/List/";
 
-    static void Tap(string path) { Host.Run(() => GameObject.Find(path).GetComponent<Button>().onClick.Invoke()); Host.RunFrames(2); }
+    static void Tap(string path) { GameFixture.Tap(GameObject.Find(path).transform); Host.RunFrames(2); }
 
     static void OpenSelection()
     {
@@ -32,7 +32,7 @@ public class LanguageTests
         Assert.Equal("Consigue 20 diamantes gratis", LeaderBoardUI.instance.diamondText.text);
 
         // the choice is kept; choosing English again switches back
-        PopupTests.Restart(data);
+        GameFixture.Restart(data);
         Assert.Contains("HomeManager/Home/Level: Nivel 1", Scenes.Screen());
         OpenSelection();
         Assert.NotNull(GameObject.Find(Items + "Spanish/Active"));
@@ -42,9 +42,9 @@ public class LanguageTests
         Assert.Empty(Host.Errors);
 
         // with no choice the device's language is used, English when it has no column
-        PopupTests.Restart(data + "-es", SystemLanguage.Spanish);
+        GameFixture.Restart(data + "-es", SystemLanguage.Spanish);
         Assert.Contains("HomeManager/Home/Level: Nivel 1", Scenes.Screen());
-        PopupTests.Restart(data + "-de", SystemLanguage.German);
+        GameFixture.Restart(data + "-de", SystemLanguage.German);
         Assert.Contains("HomeManager/Home/Level: Level 1", Scenes.Screen());
         Assert.Empty(Host.Errors);
     }

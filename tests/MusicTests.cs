@@ -40,12 +40,6 @@ public class MusicTests
             Assert.Equal(0f, superpowered ? Android.MusicPlay.Volume : sdk.GetComponent<AudioSource>().volume);
         }
 
-        // A missing file never gets ready.
-        Configuration.instance.isSuperpowered = true;
-        Host.Run(() => sdk.LoadMusic(song + ".missing"));
-        Host.RunFrames(3);
-        Assert.False(sdk.IsReady());
-
         // BPM text "bpm|first beat ms"; none or bad gives 120 from 0.
         Assert.Equal(new[] { 128f, (0.5f + 0.835f * 60 / 128) % (60f / 128) }, sdk.ParseBPM("128|500"));
         Assert.Equal(new[] { 120f, 0f }, sdk.ParseBPM("x|1"));

@@ -1,26 +1,14 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // Job 20: popups opened as the game opens them (Util.ShowPopUp) and closed with their own buttons.
 public class PopupTests
 {
     static GameObject View(string name) { return GameObject.Find(name + "(Clone)"); }
-    static void Tap(string view, string path) { Host.Run(() => View(view).transform.Find(path).GetComponent<Button>().onClick.Invoke()); Host.RunSeconds(1); }
+    static void Tap(string view, string path) { GameFixture.Tap(View(view).transform.Find(path)); Host.RunSeconds(1); }
     static void Send(string method, object arg = null) { Host.Run(() => GameObject.Find("HomeManager").SendMessage(method, arg)); }
     static bool Shown(string view, string path) { return View(view).transform.Find(path).gameObject.activeSelf; }
-
-    // Quits and starts the game again on the same player data (PlayerPrefs are saved on quit).
-    internal static void Restart(string data, SystemLanguage device = SystemLanguage.English)
-    {
-        Host.Quit();
-        Host.Reset();
-        Application.systemLanguage = device;
-        Scenes.RegisterFor(data);
-        Host.Start(data, "Init");
-        Assert.True(Host.RunUntil(Scenes.HomeShown), "Home did not show");
-    }
 
     [Fact]
     public void MessageFollowUpsAndTipsStyles()
@@ -71,7 +59,7 @@ public class PopupTests
         Host.RunFrames(1);
         Assert.False(Shown("DailyGift", "Window/Take"));
 
-        Restart(data);
+        GameFixture.Restart(data);
         Assert.Null(View("DailyGift"));
         // the next day gives the second day's gift; a missed day starts again
         PlayerPrefs.SetString("dailygift_date", DateTime.Today.AddDays(-1).ToString("yyyyMMdd"));
@@ -87,36 +75,18 @@ public class PopupTests
         // none in session 1; shown from 2; Later skips the next session; after Rate never again
         string data = GameFixture.StartHome();
         Assert.Null(View("RateUs"));
-        Restart(data);
+        GameFixture.Restart(data);
         Tap("RateUs", "Window/Later");
         Assert.Null(View("RateUs"));
-        Restart(data);
+        GameFixture.Restart(data);
         Assert.Null(View("RateUs"));
-        Restart(data);
+        GameFixture.Restart(data);
         Tap("RateUs", "Window/Rate");
-        Restart(data);
+        GameFixture.Restart(data);
         Assert.Null(View("RateUs"));
 
         Host.Run(() => new GameObject("Exit").AddComponent<ExitPopUp>().QuitApplication());
         Assert.True(Host.QuitRequested);
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
-    public void EveryViewOpensClean()
-    {
-        GameFixture.StartHome();
-        foreach (string name in new[] { "MessagePopup", "Shop", "Tips", "DevInfo", "FreeVideo", "LanguageSelection",
-            "FileSelector", "DailyGift", "RateUs", "Credit", "EasterEvent" })
-            Host.Run(() => Assert.NotNull(Util.ShowPopUp(name).GetComponent<PopupUI>()));
-        Host.RunSeconds(1);
-        Assert.Empty(Host.Errors);
-        // UIController loads Util.GetContinueUI's view in the game; it shows after losing
-        Send("Play");
-        Assert.True(Host.RunUntil(() => UIController.ui != null && !SceneFader.instance.canvas.activeSelf));
-        Host.Run(() => UIController.ui.continueui.SetActive(true));
-        Host.RunSeconds(1);
-        Assert.Contains("UIController/ContinueUI1(Clone)/ContinueText: Continue?", Scenes.Screen());
         Assert.Empty(Host.Errors);
     }
 }

@@ -1,41 +1,28 @@
-using Facebook.Unity;
-using Firebase.Auth;
 using UnityEngine;
 using Xunit;
 
 // Job 1: the progress store (CoreData) keeps diamonds, unlocks, best scores, level and mode in PlayerPrefs.
 public class ProgressStoreTests
 {
-    // Logged out, so that no cloud profile is restored over the fresh install.
-    static string Start()
-    {
-        FB.LogOut();
-        FirebaseAuth.DefaultInstance.SignOut();
-        return GameFixture.StartHome();
-    }
-
     [Fact]
     public void DiamondsStartAt15AndWriteThrough()
     {
-        string data = Start();
+        string data = GameFixture.StartHome();
         CoreData store = CoreData.instance;
         Assert.Equal(15, store.GetDiamonds());
         Host.Run(() => store.IncreaseDiamonds(10));
         Assert.Equal(25, PlayerPrefs.GetInt("diamonds"));
-        Host.Run(() => { store.SetDiamonds(7); PlayerPrefs.Save(); });
+        Host.Run(() => store.SetDiamonds(7));
         Assert.Equal(7, PlayerPrefs.GetInt("diamonds"));
 
-        Host.Reset();
-        Scenes.RegisterFor(data);
-        Host.Start(data, "Init");
-        Assert.True(Host.RunUntil(Scenes.HomeShown));
+        GameFixture.Restart(data);
         Assert.Equal(7, CoreData.instance.GetDiamonds());
     }
 
     [Fact]
     public void BestScoresKeepTheRunningTotal()
     {
-        Start();
+        GameFixture.StartHome();
         // Level mode: every score goes to "Total", a lower one is ignored.
         CoreData.SetBestScore(100, "song1.mp3");
         CoreData.SetBestScore(50, "song2.mp3");
@@ -63,7 +50,7 @@ public class ProgressStoreTests
     [Fact]
     public void UnlocksLevelsAndMode()
     {
-        Start();
+        GameFixture.StartHome();
         Assert.True(CoreData.IsOpenBall(0) && CoreData.IsOpenTheme(0));
         Host.Run(() => { CoreData.SetOpenBall(3); CoreData.SetOpenBall(5, false); CoreData.SetOpenBall(3); });
         Assert.Equal(",3,,5,", PlayerPrefs.GetString("balls"));

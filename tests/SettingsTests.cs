@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
-// Job 7: the settings tab: sound and music toggles, the language label, version, links and popups.
+// Job 7: the settings tab: sound and music toggles, the language label, version, links and popups
+// (the language choice: LanguageTests).
 public class SettingsTests
 {
     const string Rows = "HomeManager/SettingList/Scroll View/Viewport/Content/";
@@ -16,7 +16,7 @@ public class SettingsTests
         Host.Run(HomeManager.instance.ShowSettings);
         Host.RunFrames(1);
         Transform content = SettingList.instance.sound.transform.parent;
-        Action<string> tap = row => Host.Run(content.Find(row).GetComponent<Button>().onClick.Invoke);
+        Action<string> tap = row => GameFixture.Tap(content.Find(row));
         foreach (string line in new[] { Rows + "Sound/Text: ON", Rows + "Music/Text: ON", Rows + "Language/Value: English", "HomeManager/SettingList/Version: V1.0" })
             Assert.Contains(line, Scenes.Screen());
 
@@ -47,11 +47,8 @@ public class SettingsTests
         Assert.Equal(99, PlayerPrefs.GetInt("RateLater"));
 
         tap("Credit");
-        tap("Language");
         Host.RunFrames(1);
         Assert.NotNull(GameObject.Find("Credit(Clone)"));
-        Host.Run(LanguageSelection.instance.langContainer.transform.Find("Spanish").GetComponent<Button>().onClick.Invoke);
-        Assert.Contains(Rows + "Language/Value: Español", Scenes.Screen());
         Assert.Empty(Host.Errors);
     }
 }

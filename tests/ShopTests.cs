@@ -2,7 +2,6 @@ using System.Reflection;
 using Android;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.UI;
 using Xunit;
 
 // Job 9: the shop shows its packs; buying asks the billing side, which answers unpaid; only a test's
@@ -15,7 +14,7 @@ public class ShopTests
         GameActivity.Calls.Clear();
         GameFixture.StartHome();
         Assert.Contains("checkPay", GameActivity.Calls);
-        Host.Run(() => TopBar.instance.diamondContainer.GetComponent<Button>().onClick.Invoke());
+        GameFixture.Tap(TopBar.instance.diamondContainer.transform);
         Host.RunSeconds(1);
         var screen = Scenes.Screen();
         string shop = "TopBar/OverlayCanvas/Shop(Clone)/Window/";
@@ -27,7 +26,7 @@ public class ShopTests
 
         Transform window = Shop.instance.transform.Find("Window");
         foreach (int pack in new[] { 1, 2, 3, 4, 5 })
-            Host.Run(() => window.Find("Package" + pack).GetComponent<Button>().onClick.Invoke());
+            GameFixture.Tap(window.Find("Package" + pack));
         Host.RunSeconds(2);
         Assert.Equal(new[] { "pay 1", "pay 2", "pay 3", "pay 5" }, GameActivity.Calls.FindAll(c => c.StartsWith("pay")));
         Assert.Equal(15, CoreData.instance.GetDiamonds());

@@ -40,7 +40,7 @@ public class SongListTests
             Host.Run(list.ScrollChange);
             Assert.Equal(shown, list.upButton.activeSelf);
         }
-        Host.Run(() => list.upButton.GetComponent<Button>().onClick.Invoke());
+        GameFixture.Tap(list.upButton.transform);
         Host.RunSeconds(0.4f);
         Assert.Equal(Vector2.zero, list.container.anchoredPosition);
         Assert.Empty(Host.Errors);
@@ -82,7 +82,7 @@ public class SongListTests
         foreach (string copy in new[] { "Other_Song.mp3", "Third.mp3" }) File.Copy(Path.Combine(sd, "My Song.mp3"), Path.Combine(sd, copy));
         SongList list = SongList.instance;
         Func<string> upload = () => string.Concat("123".Where(b => list.container.Find("Button" + b).gameObject.activeSelf));
-        Action<int> tap = b => Host.Run(list.container.Find("Button" + b).GetComponent<Button>().onClick.Invoke);
+        Action<int> tap = b => GameFixture.Tap(list.container.Find("Button" + b));
         Assert.Equal("1", upload());
 
         tap(1);

@@ -13,13 +13,12 @@ namespace Android
     [JavaClass("com.minonia.superpowered.MusicPlay")]
     public static class MusicPlay
     {
-        // Settings of the host: the SD card folder and the device's country.
+        // A setting of the host: the SD card folder.
         public static string SDCardDir = Directory.GetCurrentDirectory();
-        public static string Country = "US";
 
         // As last set by the game.
-        public static float Speed = 1f;
         public static float Volume = 1f;
+        static float speed = 1f;
 
         static int result = -1;
         static bool playing, loop;
@@ -30,7 +29,7 @@ namespace Android
         {
             if (playing)
             {
-                position += Math.Max(0f, Time.time - lastTime) * 1000f * Speed;
+                position += Math.Max(0f, Time.time - lastTime) * 1000f * speed;
                 if (position >= length)
                 {
                     if (loop)
@@ -130,7 +129,7 @@ namespace Android
         public static void onSuperpoweredSetSpeed(float speed)
         {
             Advance();
-            Speed = speed;
+            MusicPlay.speed = speed;
         }
 
         public static void onSuperpoweredSetVolume(float volume)
@@ -149,9 +148,10 @@ namespace Android
             return SDCardDir;
         }
 
+        // The device is in the US.
         public static string GetDeviceCountry()
         {
-            return Country;
+            return "US";
         }
 
         public static void onSuperpoweredBackground()

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in and the Graph API are answered
 // here, as no Facebook server is reachable. Not the maker's code.
-// One stand-in user logs in; "/me/friends" lists FriendIds (when "user_friends" was asked for).
+// One stand-in user logs in; "/me/friends" lists FriendIds (when "user_friends" was asked for); log-outs
+// and app events are not sent, only recorded in Calls.
 // Answers come a frame later, as the SDK's come back from the Facebook app or the network.
 using System.Collections.Generic;
 using System.Linq;
@@ -74,38 +75,32 @@ namespace Facebook.Unity
         // The stand-in user that logs in, and the Facebook ids of their friends: settings of the
         // host or a test.
         public static string UserId = "100000000000001";
-        public static string TokenString = "StandInAccessToken1";
         public static List<string> FriendIds = new List<string>();
 
         // LogOut, ActivateApp and LogAppEvent calls, in order.
-        public static List<string> Calls = new List<string>();
+        public static readonly List<string> Calls = new List<string>();
 
+        const string TokenString = "StandInAccessToken1";
         static bool friendsGranted;
-
-        public static bool IsInitialized { get; private set; }
 
         public static bool IsLoggedIn
         {
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
-        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
+        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
-            Host.NextFrame(() =>
-            {
-                IsInitialized = true;
-                onInitComplete();
-            });
+            Host.NextFrame(() => onInitComplete());
         }
 
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback = null)
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             bool friends = permissions.Contains("user_friends");
             Host.NextFrame(() =>
             {
                 friendsGranted = friends;
                 AccessToken.CurrentAccessToken = new AccessToken(TokenString, UserId);
-                callback?.Invoke(new Result(new Dictionary<string, object> { { "access_token", TokenString }, { "user_id", UserId } }));
+                callback(new Result(new Dictionary<string, object> { { "access_token", TokenString }, { "user_id", UserId } }));
             });
         }
 
@@ -115,7 +110,7 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, IDictionary<string, string> formData)
         {
             Result result;
             if (!IsLoggedIn)
@@ -131,7 +126,7 @@ namespace Facebook.Unity
             {
                 result = Result.Failed("The stand-in Graph API does not answer " + query);
             }
-            Host.NextFrame(() => callback?.Invoke(result));
+            Host.NextFrame(() => callback(result));
         }
 
         public static void ActivateApp()
@@ -139,9 +134,9 @@ namespace Facebook.Unity
             Calls.Add("ActivateApp");
         }
 
-        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters)
         {
-            Calls.Add("LogAppEvent " + logEvent + " " + valueToSum + " " + Json.Serialize(parameters));
+            Calls.Add("LogAppEvent " + logEvent);
         }
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for Firebase Analytics (Firebase.Analytics). Not the maker's code.
-// Nothing is sent anywhere: each logged event is kept in Logged, where a test can read it.
+// Nothing is sent anywhere: each logged event is kept in Logged, where a test can read it (its name and
+// its parameters).
 using System.Collections.Generic;
 
 namespace Firebase.Analytics
@@ -9,18 +10,16 @@ namespace Firebase.Analytics
         public readonly string Name;
         public readonly object Value;
 
-        public Parameter(string parameterName, string parameterValue) : this(parameterName, (object)parameterValue)
+        public Parameter(string parameterName, string parameterValue)
         {
+            Name = parameterName;
+            Value = parameterValue;
         }
 
-        public Parameter(string parameterName, double parameterValue) : this(parameterName, (object)parameterValue)
+        public Parameter(string parameterName, double parameterValue)
         {
-        }
-
-        Parameter(string name, object value)
-        {
-            Name = name;
-            Value = value;
+            Name = parameterName;
+            Value = parameterValue;
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for Firebase Authentication (Firebase.Auth). Not the maker's code.
 // Signing in with a Facebook credential signs in a user whose id is made from the credential's
-// token (the same token, the same user) and raises StateChanged.
+// token (the same token, the same user), named "Player" (on a device, the Facebook profile's name), and
+// raises StateChanged.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -29,9 +30,6 @@ namespace Firebase.Auth
 
     public class FirebaseAuth
     {
-        // The display name a signed-in user gets (Facebook's profile name on a device): a setting.
-        public static string DisplayName = "Player";
-
         public static FirebaseAuth DefaultInstance { get; } = new FirebaseAuth();
 
         public event EventHandler StateChanged;
@@ -40,12 +38,8 @@ namespace Firebase.Auth
 
         public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
         {
-            if (string.IsNullOrEmpty(credential.token))
-            {
-                return Task.FromException<FirebaseUser>(new Exception("The credential has no access token."));
-            }
             string id = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(credential.token))).Substring(0, 28);
-            CurrentUser = new FirebaseUser { UserId = id, DisplayName = DisplayName };
+            CurrentUser = new FirebaseUser { UserId = id, DisplayName = "Player" };
             StateChanged?.Invoke(this, EventArgs.Empty);
             return Task.FromResult(CurrentUser);
         }

@@ -95,7 +95,6 @@ namespace Firebase.Database
                     return value;
                 case float _:
                 case double _:
-                case decimal _:
                     return Convert.ToDouble(value);
                 case IDictionary dict:
                     Dictionary<string, object> node = new Dictionary<string, object>();
@@ -275,11 +274,6 @@ namespace Firebase.Database
         {
             string[] keys = FirebaseDatabase.Split(path);
             return new DataSnapshot(keys.LastOrDefault(), FirebaseDatabase.Walk(Value, keys));
-        }
-
-        public override string ToString()
-        {
-            return "DataSnapshot { key = " + Key + ", value = " + Value + " }";
         }
     }
 }

@@ -1,10 +1,7 @@
 // Stand-in for the IronSource ads SDK for Unity. Not the maker's code.
-// No ad server is reachable, so no ad ever loads: calls are recorded, and nothing is ever ready.
-using System.Collections.Generic;
-
+// No ad server is reachable, so no ad ever loads: the calls do nothing, and nothing is ever ready.
 public enum IronSourceBannerPosition
 {
-    TOP,
     BOTTOM
 }
 
@@ -17,22 +14,16 @@ public class IronSource
 {
     public static IronSource Agent { get; } = new IronSource();
 
-    // Every call made on the agent, e.g. "init KEY", "loadInterstitial".
-    public static readonly List<string> Calls = new List<string>();
-
     public void init(string appKey)
     {
-        Calls.Add("init " + appKey);
     }
 
     public void loadBanner(IronSourceBannerSize size, IronSourceBannerPosition position)
     {
-        Calls.Add("loadBanner " + position);
     }
 
     public void loadInterstitial()
     {
-        Calls.Add("loadInterstitial");
     }
 
     public bool isInterstitialReady()

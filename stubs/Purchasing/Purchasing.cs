@@ -16,7 +16,6 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable
     }
 
     public enum PurchaseProcessingResult

@@ -14,13 +14,8 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { Android = 11 }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
+    // The languages the scripts and the tests name.
+    public enum SystemLanguage { Chinese, English, German, Spanish, ChineseSimplified }
 
     public static class Application
     {
@@ -75,49 +70,43 @@ namespace UnityEngine
     }
 
     // Looks under AppContext.BaseDirectory/Resources/. A GameObject is read from its view file <path>.txt
-    // (a prototype: no Awake until instantiated); a TextAsset from <path>.<any extension>; an AudioClip
-    // from its file; other art (Sprite, Material, Texture2D...) is a blank placeholder.
+    // (a prototype: no Awake until instantiated); a TextAsset from <path>.<any extension>; art (Material,
+    // AudioClip...) is a blank placeholder.
     public static class Resources
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         internal static void Clear() { cache.Clear(); }
 
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
-        public static Object Load(string path, Type type)
+        public static T Load<T>(string path) where T : Object
         {
-            string key = type.Name + ":" + path;
-            if (cache.TryGetValue(key, out Object found)) return found;
+            string key = typeof(T).Name + ":" + path;
+            if (cache.TryGetValue(key, out Object found)) return (T)found;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path), dir = Path.GetDirectoryName(file), name = Path.GetFileName(path);
-            string any = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
-            Object o = null;
-            if (type == typeof(GameObject)) { if (File.Exists(file + ".txt")) o = ViewReader.Read(file + ".txt", name); }
-            else if (type == typeof(TextAsset)) { if (any != null) o = new TextAsset(File.ReadAllBytes(any)); }
-            else if (type == typeof(AudioClip) && any != null) o = AudioClip.FromBytes(File.ReadAllBytes(any), Path.GetFileName(any));
-            else if (!typeof(Component).IsAssignableFrom(type)) o = (Object)Activator.CreateInstance(type, true);
+            Object o;
+            if (typeof(T) == typeof(GameObject)) o = File.Exists(file + ".txt") ? ViewReader.Read(file + ".txt", name) : null;
+            else if (typeof(T) == typeof(TextAsset))
+            {
+                string any = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+                o = any == null ? null : new TextAsset(File.ReadAllBytes(any));
+            }
+            else o = (Object)Activator.CreateInstance(typeof(T), true);
             if (o != null) o.name = name;
-            return cache[key] = o;
+            return (T)(cache[key] = o);
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal string scene;
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1 : 0.9f; } }
         public bool allowSceneActivation { get; set; } = true;
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; private set; }
-        internal Scene(string name) { this.name = name; }
-    }
+    public struct Scene { }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     // A load happens at the end of the frame: every root not kept by DontDestroyOnLoad is destroyed, the
     // host's build makes the scene, its objects wake, then sceneLoaded is raised.
@@ -139,15 +128,13 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static Scene GetActiveScene() { return new Scene(Host.activeScene); }
-
         internal static void Clear() { sceneLoaded = null; }
 
-        internal static void Loaded(string name)
+        internal static void Loaded()
         {
             if (sceneLoaded == null) return;
             foreach (UnityAction<Scene, LoadSceneMode> h in sceneLoaded.GetInvocationList())
-                try { h(new Scene(name), LoadSceneMode.Single); } catch (Exception e) { Debug.LogException(e); }
+                try { h(new Scene(), LoadSceneMode.Single); } catch (Exception e) { Debug.LogException(e); }
         }
     }
 }

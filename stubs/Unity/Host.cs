@@ -26,13 +26,11 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        internal static string activeScene = "";
         static readonly List<Action> nextFrame = new List<Action>();
         static readonly MainThreadScheduler scheduler = new MainThreadScheduler();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static bool draining;
 
-        public static TaskScheduler Scheduler { get { return scheduler; } }
         public static bool QuitRequested { get; internal set; }
         // What the scripts logged with Debug.LogError and the exceptions they threw (Unity logs and goes on).
         public static readonly List<string> Errors = new List<string>();
@@ -79,7 +77,7 @@ namespace UnityEngine
             roots.Clear(); held = null; destroyQueue.Clear(); coroutines.Clear(); loads.Clear(); scenes.Clear(); Errors.Clear();
             lock (nextFrame) nextFrame.Clear();
             scheduler.Clear();
-            now = 0; frameCount = 0; activeScene = ""; QuitRequested = false; Application.systemLanguage = SystemLanguage.English;
+            now = 0; frameCount = 0; QuitRequested = false; Application.systemLanguage = SystemLanguage.English;
             PlayerPrefs.DeleteAll(); Resources.Clear(); SceneManager.Clear(); Random.InitState(0); GUIUtility.systemCopyBuffer = "";
         }
 
@@ -118,7 +116,6 @@ namespace UnityEngine
                 AsyncOperation op = loads[0];
                 loads.RemoveAt(0);
                 LoadScene(op.scene);
-                op.isDone = true;
             }
         }
 
@@ -128,7 +125,6 @@ namespace UnityEngine
         {
             foreach (GameObject r in roots.ToArray())
                 if (!r.keep) { roots.Remove(r); Kill(r, true); }
-            activeScene = name;
             held = new List<GameObject>();
             try { scenes[name](); }
             finally
@@ -138,7 +134,7 @@ namespace UnityEngine
                 foreach (GameObject g in list.Distinct().OrderBy(g => g.id))
                     if (g.Live) WakeSelf(g);
             }
-            SceneManager.Loaded(name);
+            SceneManager.Loaded();
         }
 
         static void DestroyNow(Object o)
@@ -207,7 +203,6 @@ namespace UnityEngine
                     Call(b, "Awake");
                     // As in Unity, every script gets OnApplicationPause(false) just after its Awake.
                     Call(b, "OnApplicationPause", false);
-                    if (b is AudioSource s && s.playOnAwake && s.enabled) s.Play();
                 }
                 if (b.m_Enabled && !b.live && g.Live) { b.live = true; Call(b, "OnEnable"); }
             }
@@ -252,7 +247,6 @@ namespace UnityEngine
         internal static bool Call(Behaviour b, string name, params object[] args)
         {
             if (!(b is MonoBehaviour)) return false;
-            args = args ?? new object[0];
             MethodInfo mi = Find(b.GetType(), name, args.Length);
             if (mi == null) return false;
             try
@@ -326,28 +320,18 @@ namespace UnityEngine
         public void StopAllCoroutines() { Host.StopCoroutines(this); }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    // The scripts yield null, a WaitForSeconds or a WWW (done when made).
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
         internal bool done;
-        object wait;
         double until;
         int frame;
 
@@ -358,27 +342,11 @@ namespace UnityEngine
             frame = Host.frameCount;
             try { if (!routine.MoveNext()) { done = true; return; } }
             catch (Exception e) { done = true; Debug.LogException(e); return; }
-            wait = routine.Current;
-            if (wait is WaitForSeconds w) until = Host.now + w.seconds;
-            else if (wait is IEnumerator e && !(wait is CustomYieldInstruction)) wait = owner.StartCoroutine(e);
+            until = routine.Current is WaitForSeconds w ? Host.now + w.seconds : 0;
         }
 
-        // Resumes in a later frame, once what it yielded is over.
-        internal bool Ready
-        {
-            get
-            {
-                if (done || Host.frameCount <= frame) return false;
-                switch (wait)
-                {
-                    case WaitForSeconds _: return Host.now >= until - 1e-6;
-                    case Coroutine c: return c.done;
-                    case CustomYieldInstruction y: return !y.keepWaiting;
-                    case AsyncOperation a: return a.isDone;
-                    default: return true;
-                }
-            }
-        }
+        // Resumes in a later frame, once the seconds it waits for are over.
+        internal bool Ready { get { return !done && Host.frameCount > frame && Host.now >= until - 1e-6; } }
     }
 
     // Game time advances by a fixed step each frame.

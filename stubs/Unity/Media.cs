@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's media (UnityEngine): Animation, ParticleSystem, Texture2D, Sprite,
 // Material, TextAsset, AudioSource and AudioClip as a device stand-in, and WWW. Not Unity's code: nothing
-// is drawn or heard. A playing AudioSource's time advances with game time; a clip read from an .mp3 file
-// knows its length (NLayer); WWW reads file:// URLs for real, and any other URL ends with an error, as
-// nothing outside this machine is reachable.
+// is drawn or heard, and an Animation's Play does nothing. A playing AudioSource's time advances with game
+// time; a clip read from an .mp3 file knows its length (NLayer); WWW reads file:// URLs for real, at once,
+// and any other URL ends with an error, as nothing outside this machine is reachable.
 using System;
 using System.IO;
 using NLayer;
@@ -11,39 +11,31 @@ namespace UnityEngine
 {
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-        public bool Play() { isPlaying = true; return true; }
-        public bool Play(string animation) { return Play(); }
+        public void Play() { }
+        public void Play(string animation) { }
     }
 
     public class ParticleSystem : Component
     {
-        [SerializeField] float duration = 5;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public MainModule main { get { return new MainModule(this); } }
+        public MainModule main { get { return new MainModule(); } }
 
+        // Unity's default: 5 s.
         public struct MainModule
         {
-            readonly ParticleSystem system;
-            internal MainModule(ParticleSystem system) { this.system = system; }
-            public float duration { get { return system.duration; } }
+            public float duration { get { return 5; } }
         }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
     // Pixels in memory; LoadImage takes the size from a PNG header (the pixels are not decoded).
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
         Color[] pixels;
+        public int width { get; private set; }
+        public int height { get; private set; }
 
-        internal Texture2D() : this(8, 8) { }
         public Texture2D(int width, int height) { Resize(width, height); }
 
         void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
@@ -71,37 +63,31 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        internal Sprite() { }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, name = texture.name };
+            return new Sprite { name = texture.name };
         }
     }
 
     public class Material : Object
     {
-        internal Material() { }
     }
 
     public class TextAsset : Object
     {
-        public byte[] bytes { get; private set; }
-        public string text { get { return Text(bytes); } }
-        internal TextAsset(byte[] bytes) { this.bytes = bytes; }
+        public string text { get; private set; }
+        internal TextAsset(byte[] bytes) { text = Text(bytes); }
 
         // UTF-8 with its byte-order mark dropped.
         internal static string Text(byte[] b) { return b == null ? "" : new StreamReader(new MemoryStream(b)).ReadToEnd(); }
     }
 
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
+    public enum AudioDataLoadState { Loaded, Failed }
 
     public sealed class AudioClip : Object
     {
         public float length { get; private set; }
         public AudioDataLoadState loadState { get; private set; } = AudioDataLoadState.Loaded;
-        internal AudioClip() { }
 
         // An .mp3 gets its length from its frames; anything else is a silent clip of no length.
         internal static AudioClip FromBytes(byte[] data, string name)
@@ -119,7 +105,7 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
-        public bool playOnAwake = true;
+        public bool playOnAwake = true;     // not followed: the scripts give a clip after waking
         [SerializeField] float m_Pitch = 1;
         bool playing;
         float at;            // position when last started, paused or moved
@@ -138,9 +124,9 @@ namespace UnityEngine
 
         public float time { get { return Now(); } set { at = value; since = Host.now; } }
         public bool isPlaying { get { Now(); return playing; } }
-        public float pitch { get { return m_Pitch; } set { at = Now(); since = Host.now; m_Pitch = value; } }
+        public float pitch { set { at = Now(); since = Host.now; m_Pitch = value; } }
 
-        // Plays from the current position (0 after Stop or the clip's end, where Pause left it, or as set).
+        // Plays from the current position (0 after the clip's end, where Pause left it, or as set).
         public void Play()
         {
             if (clip == null) return;
@@ -150,18 +136,16 @@ namespace UnityEngine
         }
 
         public void Pause() { at = Now(); playing = false; }
-        public void Stop() { playing = false; at = 0; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    // Done when made: a coroutine that yields it goes on in the next frame.
+    public class WWW : IDisposable
     {
-        public string url { get; private set; }
+        readonly string url;
         public byte[] bytes { get; private set; } = new byte[0];
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
         public float progress { get { return 1; } }
-        public override bool keepWaiting { get { return !isDone; } }
         public string text { get { return TextAsset.Text(bytes); } }
 
         public WWW(string url)

@@ -25,7 +25,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return Alive(o); }
         public override bool Equals(object o) { return o is Object x ? this == x : o == null && !Alive(this); }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         // Takes effect at the end of the frame.
         public static void Destroy(Object o) { if (Alive(o)) Host.destroyQueue.Add(o); }
@@ -123,14 +122,12 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         Transform tr;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
-            : this(name, components != null && components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform())
+            : this(name, components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform())
         {
             if (!asset) Host.roots.Add(this);
             if (Host.held != null) Host.held.Add(this);
-            foreach (Type t in components ?? Type.EmptyTypes)
+            foreach (Type t in components)
                 if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
 
@@ -152,7 +149,6 @@ namespace UnityEngine
         internal bool Live { get { return !asset && !destroyed && activeInHierarchy; } }
 
         public Transform transform { get { return tr; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfField; } }
         public bool activeInHierarchy { get { return activeSelfField && (tr.parentT == null || tr.parentT.gameObject.activeInHierarchy); } }
 
@@ -176,7 +172,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (Component c in components) if (c is T t) return t; return default(T); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -230,8 +226,8 @@ namespace UnityEngine
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -260,7 +256,7 @@ namespace UnityEngine
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent { get { return parentT; } set { SetParent(value); } }
+        public Transform parent { get { return parentT; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -293,20 +289,13 @@ namespace UnityEngine
             return t;
         }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
-
+        // Keeps the local position and scale: the scripts pass worldPositionStays false.
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            Vector3 pos = position, scale = lossyScale;
             bool was = go.Live;
             if (parentT != null) parentT.children.Remove(this); else Host.roots.Remove(go);
             parentT = p;
             if (p != null) p.children.Add(this); else if (!go.asset) Host.roots.Add(go);
-            if (worldPositionStays)
-            {
-                localScale = p == null ? scale : Divide(scale, p.lossyScale);
-                position = pos;
-            }
             Host.ActiveChanged(go, was);
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UI (UnityEngine.UI: Graphic, Image, Text, Button, ScrollRect), its events
 // (UnityEngine.Events) and CanvasRenderer. Not Unity's code: no drawing or layout, only the state the
-// scripts set and read. A button's click is onClick.Invoke(): the calls wired in its view file first,
-// then the listeners added by the scripts.
+// scripts set and read (alpha is only set, so it is not kept). A button's click is onClick.Invoke(): the
+// calls wired in its view file first, then the listeners added by the scripts.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,20 +11,9 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    // A graphic's alpha, fading over game time after CrossFadeAlpha.
     public class CanvasRenderer
     {
-        float from = 1, to = 1;
-        double start, duration;
-
-        public void SetAlpha(float alpha) { from = to = alpha; duration = 0; }
-
-        public float GetAlpha()
-        {
-            return duration <= 0 ? to : Mathf.Lerp(from, to, (float)((Host.now - start) / duration));
-        }
-
-        internal void Fade(float alpha, float seconds) { from = GetAlpha(); to = alpha; start = Host.now; duration = seconds; }
+        public void SetAlpha(float alpha) { }
     }
 }
 
@@ -33,10 +22,9 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        CanvasRenderer renderer;
-        public CanvasRenderer canvasRenderer { get { return renderer ?? (renderer = new CanvasRenderer()); } }
+        public CanvasRenderer canvasRenderer { get; } = new CanvasRenderer();
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.Fade(alpha, duration); }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
     }
 
     public class Image : Graphic
@@ -53,8 +41,7 @@ namespace UnityEngine.UI
 
     public class Button : MonoBehaviour
     {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public UnityEvent onClick = new UnityEvent();
     }
 
     public class ScrollRect : MonoBehaviour
@@ -77,7 +64,6 @@ namespace UnityEngine.Events
         internal readonly List<(Object target, string method, string arg)> calls = new List<(Object, string, string)>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {
@@ -102,7 +88,7 @@ namespace UnityEngine.Events
 
         internal UnityEvent Copy(IDictionary<object, object> map)
         {
-            var e = (UnityEvent)Activator.CreateInstance(GetType(), true);
+            var e = new UnityEvent();
             foreach (var c in calls)
                 e.calls.Add((map.TryGetValue(c.target, out object t) ? (Object)t : c.target, c.method, c.arg));
             return e;

@@ -3,12 +3,11 @@
 //     <path> [: <Component> field=value ... | <Component> ...]
 // "." is the root (named after the file), other paths lie under it, a parent before its children, in
 // sibling order. Every object has a RectTransform. Values: numbers, true/false, "strings" (\" \\ \n),
-// enum member names, @path or @"path with spaces" (an object of this view as the field's type), [a,b]
-// (array or List), blank (an art placeholder); a UnityEvent field takes "Type.Method[ arg]": the script
+// enum member names, @path or @"path with spaces" (an object of this view as the field's type), blank
+// (an art placeholder); fields are public ones. A UnityEvent field takes "Type.Method[ arg]": the script
 // of that Type on the object or its parents, else anywhere in the view. "GameObject active=false" starts
 // the object inactive.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -52,7 +51,7 @@ namespace UnityEngine
             objects[path] = go;
             if (colon < 0) return;
             object target = null;
-            foreach (string token in Split(line.Substring(colon + 3), ' '))
+            foreach (string token in Split(line.Substring(colon + 3)))
             {
                 int eq = token.IndexOf('=');
                 if (token == "|") continue;
@@ -86,15 +85,9 @@ namespace UnityEngine
         static void Set(object target, string name, string value, GameObject go, Dictionary<string, GameObject> objects)
         {
             if (target is GameObject g && name == "active") { g.activeSelfField = bool.Parse(value); return; }
-            FieldInfo f = null;
-            for (Type t = target.GetType(); t != null && f == null; t = t.BaseType)
-                f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) f = null;
-            PropertyInfo p = f == null ? target.GetType().GetProperty(name) : null;
-            Type type = f?.FieldType ?? p?.PropertyType ?? throw new FormatException("no field " + name + " in " + target.GetType().Name);
-            if (typeof(UnityEvent).IsAssignableFrom(type)) { Wire((UnityEvent)(f?.GetValue(target) ?? p.GetValue(target)), Unquote(value), go, objects["."]); return; }
-            object v = Value(value, type, objects);
-            if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
+            FieldInfo f = target.GetType().GetField(name) ?? throw new FormatException("no field " + name + " in " + target.GetType().Name);
+            if (f.GetValue(target) is UnityEvent e) { Wire(e, Unquote(value), go, objects["."]); return; }
+            f.SetValue(target, Value(value, f.FieldType, objects));
         }
 
         static void Wire(UnityEvent e, string call, GameObject go, GameObject root)
@@ -119,19 +112,9 @@ namespace UnityEngine
                 if (type == typeof(GameObject)) return g;
                 return typeof(Transform).IsAssignableFrom(type) ? g.transform : g.GetComponent(type) ?? throw new FormatException("no " + type.Name + " on " + v);
             }
-            if (v.StartsWith("["))
-            {
-                Type item = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
-                foreach (string s in Split(v.Substring(1, v.Length - 2), ',')) list.Add(Value(s, item, objects));
-                if (!type.IsArray) return list;
-                Array a = Array.CreateInstance(item, list.Count);
-                list.CopyTo(a, 0);
-                return a;
-            }
             if (v == "blank") return Activator.CreateInstance(type, true);
             if (type.IsEnum) return Enum.Parse(type, v);
-            return type == typeof(string) ? v : Convert.ChangeType(v, type, CultureInfo.InvariantCulture);
+            return Convert.ChangeType(v, type, CultureInfo.InvariantCulture);
         }
 
         static string Unquote(string v)
@@ -146,8 +129,8 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        // Splits at sep outside quotes.
-        static List<string> Split(string s, char sep)
+        // Splits at spaces outside quotes.
+        static List<string> Split(string s)
         {
             var parts = new List<string>();
             var sb = new StringBuilder();
@@ -155,7 +138,7 @@ namespace UnityEngine
             for (int i = 0; i < s.Length; i++)
             {
                 char c = s[i];
-                if (c == sep && !quoted) { if (sb.Length > 0) parts.Add(sb.ToString()); sb.Clear(); continue; }
+                if (c == ' ' && !quoted) { if (sb.Length > 0) parts.Add(sb.ToString()); sb.Clear(); continue; }
                 if (c == '"') quoted = !quoted;
                 else if (c == '\\' && quoted && i + 1 < s.Length) sb.Append(s[i++]);
                 sb.Append(s[i]);
