@@ -34,7 +34,7 @@ while ((line = Console.ReadLine()) != null)
             GameObject go = GameObject.Find(w[0]);
             if (go == null || w.Length < 2) { Console.WriteLine("? " + line); continue; }
             // A purchase is granted by the billing side's paid callback alone, never by a typed line.
-            if (w[1] == "PurchaseSuccess" || w[1] == "CompletedPurchase") { Console.WriteLine("? only billing pays: " + line); continue; }
+            if (w[1] == "PurchaseSuccess" || w[1] == "CompletedPurchase" || w[1] == "AddNoAds") { Console.WriteLine("? only billing pays: " + line); continue; }
             object arg = w.Length < 3 ? null : int.TryParse(w[2], out int n) ? n : w[2];
             Host.Run(() => go.SendMessage(w[1], arg));
             Host.RunSeconds(1);

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public static class Scenes
 {
     // The roots the scenes made, in order (the screen is printed from them).
-    static readonly List<GameObject> roots = new List<GameObject>();
+    static List<GameObject> roots = new List<GameObject>();
     static string baseUrl;
 
     public static void Register(string contentFolder, string sdCardFolder)

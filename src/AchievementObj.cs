@@ -42,13 +42,18 @@ public class AchievementObj
                 break;
             case AchievementType.UNLOCK_THEME_2:
             case AchievementType.UNLOCK_THEME_ALL:
-                // Theme 0 is always open; SetOpenTheme lists the others as ",id,".
-                open = 1 + PlayerPrefs.GetString("themes", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Length;
-                // The themes there are: those of the song list's songs.
-                HashSet<int> themes = new HashSet<int>();
+                // The themes there are: theme 0, always open, and those of the song list's songs.
+                HashSet<int> themes = new HashSet<int> { 0 };
                 foreach (Item song in RemoteFilesData.instance.songList.Values)
                 {
                     themes.Add(song.theme);
+                }
+                foreach (int theme in themes)
+                {
+                    if (CoreData.IsOpenTheme(theme))
+                    {
+                        open++;
+                    }
                 }
                 all = themes.Count;
                 break;

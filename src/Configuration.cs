@@ -13,14 +13,22 @@ public class Configuration : MonoBehaviour
     // A developer build: the home list shows the developer panel's button.
     public bool admin;
 
-    [HideInInspector] public bool isNoAds;
-    [HideInInspector] public bool gameloaded;
-    [HideInInspector] public bool isDebug;
-    [HideInInspector] public bool isSuperpowered;
-    [HideInInspector] public bool isAutoPlay;
-    [HideInInspector] public bool allowEndless;
-    [HideInInspector] public bool showFacebookLogin = true;
-    [HideInInspector] public FreeGifts showFreeGifts;
+    [HideInInspector]
+    public bool isNoAds;
+    [HideInInspector]
+    public bool gameloaded;
+    [HideInInspector]
+    public bool isDebug;
+    [HideInInspector]
+    public bool isSuperpowered;
+    [HideInInspector]
+    public bool isAutoPlay;
+    [HideInInspector]
+    public bool allowEndless;
+    [HideInInspector]
+    public bool showFacebookLogin = true;
+    [HideInInspector]
+    public FreeGifts showFreeGifts;
 
     void Awake()
     {

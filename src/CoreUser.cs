@@ -411,7 +411,7 @@ public class CoreUser : MonoBehaviour {
 		// signed-in user and a song that is not local.
 		if (this.user != null && !RemoteFilesData.instance.IsLocalSong(songID))
         {
-			this.user.SaveScores(Util.SongToBoardId(songID), score, CoreData.GetBestScore("Total"));
+			this.user.SaveScores(Util.SongToBoardId(songID), CoreData.GetBestScore(songID), CoreData.GetBestScore("Total"));
 		}
 	}
 

@@ -40,6 +40,10 @@ public class DailyGift : PopupUI
     public void Take()
     {
         int day = GetActiveDay();
+        if (day < 0)
+        {
+            return;
+        }
         TopBar.instance.UpdateDiamond(amounts[day], Income_Type.DAILY_REWARD);
         PlayerPrefs.SetInt("dailygift_number", day + 1);
         PlayerPrefs.SetString("dailygift_date", DateTime.Today.ToString(DATE_FORMAT));

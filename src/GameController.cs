@@ -1,10 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
+using ContentReader;
 using UnityEngine;
 
 /// <summary>
 /// One play of the current song: prepare, start, hits, game over, continue and leaving, each told
-/// to the subscribers. The tile hopping that calls Hit and GameOver is not part of this code.
+/// to the subscribers. A level ends after its rule's tiles are hit.
 /// </summary>
 public class GameController : MonoBehaviour
 {
@@ -47,7 +48,7 @@ public class GameController : MonoBehaviour
         return score;
     }
 
-    // The bonus comes from the tile hopping, which is not written.
+    // Every hit scores one: there is no bonus.
     public int GetBonusScore()
     {
         return 0;
@@ -65,6 +66,7 @@ public class GameController : MonoBehaviour
         isLevel = CoreData.IsLevelMode();
         Ball.b.hitCount = 0;
         Spawner.s.spawnCount = 0;
+        SetLevelTiles();
         TopBar.instance.GamePrepare();
         if (isLevel)
         {
@@ -74,7 +76,16 @@ public class GameController : MonoBehaviour
         {
             levelUI.SetEndless();
         }
-        subscribers.ForEach(s => s.gamePrepare());
+        foreach (GameSubscriber subscriber in subscribers)
+        {
+            subscriber.gamePrepare();
+        }
+    }
+
+    void SetLevelTiles()
+    {
+        // Levels past the last rule keep the last one.
+        Spawner.s.endGameTrigger = GAME_CONFIG.config[System.Math.Min(CoreData.GetGameRuleLevel(), GAME_CONFIG.config.Count - 1)].tiles;
     }
 
     public void StartGame()
@@ -83,7 +94,10 @@ public class GameController : MonoBehaviour
         played = true;
         // Plays at volume 0 while music is off, so the beat goes on.
         SuperpoweredSDK.instance.SmoothPlay(0f, 1f);
-        subscribers.ForEach(s => s.gameStart());
+        foreach (GameSubscriber subscriber in subscribers)
+        {
+            subscriber.gameStart();
+        }
     }
 
     public void Hit()
@@ -92,7 +106,10 @@ public class GameController : MonoBehaviour
         Ball.b.hitCount++;
         Spawner.s.spawnCount++;
         TopBar.instance.UpdateScore(score);
-        subscribers.ForEach(s => s.onGame());
+        foreach (GameSubscriber subscriber in subscribers)
+        {
+            subscriber.onGame();
+        }
         if (isLevel && !isSwitchingLevel && Ball.b.hitCount >= Spawner.s.endGameTrigger)
         {
             StartCoroutine(PassLevel());
@@ -107,6 +124,7 @@ public class GameController : MonoBehaviour
         isSwitchingLevel = true;
         levelUI.PassLevelEffect();
         CoreData.IncreaseGameLevel();
+        SetLevelTiles();
         yield return new WaitForSeconds(1f);
         Ball.b.hitCount = 0;
         isSwitchingLevel = false;
@@ -120,7 +138,10 @@ public class GameController : MonoBehaviour
         game = false;
         SuperpoweredSDK.instance.PauseMusic();
         CoreUser.instance.ReportScore(score, CoreData.instance.GetCurrentSong().path);
-        subscribers.ForEach(s => s.gameOver());
+        foreach (GameSubscriber subscriber in subscribers)
+        {
+            subscriber.gameOver();
+        }
     }
 
     /// <summary>
@@ -130,13 +151,19 @@ public class GameController : MonoBehaviour
     {
         game = true;
         SuperpoweredSDK.instance.PlayMusic();
-        subscribers.ForEach(s => s.gameContinue());
+        foreach (GameSubscriber subscriber in subscribers)
+        {
+            subscriber.gameContinue();
+        }
     }
 
     public void OffGame()
     {
         game = false;
-        subscribers.ForEach(s => s.offGame());
+        foreach (GameSubscriber subscriber in subscribers)
+        {
+            subscriber.offGame();
+        }
         Util.GoHome();
     }
 }

@@ -9,7 +9,7 @@ public class InAppPurchaser : MonoBehaviour, IStoreListener
 {
     public static InAppPurchaser instance;
 
-    static readonly string[] productIDs = { "diamond_pack_1", "diamond_pack_2", "diamond_pack_3", "no_ads", "no_ads_diamond_pack" };
+    static string[] productIDs = { "diamond_pack_1", "diamond_pack_2", "diamond_pack_3", "no_ads", "no_ads_diamond_pack" };
 
     IStoreController controller;
 

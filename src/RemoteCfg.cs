@@ -25,7 +25,7 @@ public class RemoteCfg : MonoBehaviour
     public Dictionary<Key, object> RemoteDict = new Dictionary<Key, object>
     {
         { Key.Ad_DelayBeforeFirstFS, 30 }, { Key.Ad_DelayBetweenFS, 60 }, { Key.Ad_DelayBetweenRVAndFS, 30 },
-        { Key.Continue_UI_Style, 0 }, { Key.Diamond_LOGIN_1ST, 50 }, { Key.Diamond_Video_1st, 20 },
+        { Key.Continue_UI_Style, 0 }, { Key.Diamond_LOGIN_1ST, 20 }, { Key.Diamond_Video_1st, 20 },
         { Key.Difficulty_ForceUpdate, 0 }, { Key.Enable_Endless, 1 }, { Key.Enable_NewArt, 0 },
         { Key.Enable_SaleOffIAP, 0 }, { Key.FixLatency, 0f }, { Key.Force_Theme, 1 },
         { Key.FriendPermission, 1 }, { Key.Level_Enable, 1 }, { Key.Price_Ball, 50 },

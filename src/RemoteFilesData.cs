@@ -21,8 +21,7 @@ public class RemoteFilesData : MonoBehaviour
 
     [HideInInspector]
     public FILE_DATA_STATUS currentFileStatus;
-    // The current song's .bin as the server gives it (the content here: note times in seconds, one
-    // a line); null for a song without one.
+    // The current song's .bin as the server gives it; null for a song without one.
     [HideInInspector]
     public byte[] noteData;
 

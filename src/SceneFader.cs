@@ -268,6 +268,10 @@ public class SceneFader : MonoBehaviour
             }
         }
 
+        if (song != null)
+        {
+            CoreData.SetCurrentSong(song);
+        }
         async.allowSceneActivation = true;
     }
 

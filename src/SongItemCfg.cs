@@ -1,5 +1,5 @@
 /// <summary>
-/// Look of a song-row kind in SongList's inspector; nothing reads it.
+/// The look of a song-row kind, set in SongList's inspector.
 /// </summary>
 [System.Serializable]
 public class SongItemCfg

@@ -9,7 +9,8 @@ public class UIController : MonoBehaviour, GameSubscriber
     public static UIController ui;
 
     public GameObject gameover;
-    [HideInInspector] public GameObject continueui;
+    [HideInInspector]
+    public GameObject continueui;
     bool continued;
 
     void Awake()

@@ -301,9 +301,8 @@ public class UserEntry
                 gameData["beststars" + item.path] = PlayerPrefs.GetInt("beststars" + item.path);
 
                 // The unlock state of a song is kept only when that song has no score; a scored
-                // song is unlocked from its score on restore. In level mode every song shares the
-                // Total board, so no score unlocks a song and the state is always kept.
-                if (!scores.ContainsKey(Util.SongToBoardId(item.path)) || RemoteCfg.GetBool(RemoteCfg.Key.Level_Enable))
+                // song is unlocked from its score on restore.
+                if (!scores.ContainsKey(Util.SongToBoardId(item.path)))
                 {
                     gameData[item.path] = PlayerPrefs.GetString(item.path);
                 }
