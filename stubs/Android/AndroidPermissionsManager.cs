@@ -4,7 +4,7 @@ using System;
 
 public class AndroidPermissionCallback
 {
-    readonly Action<string> onGranted;
+    Action<string> onGranted;
 
     // The device never denies, so onDeniedCallback is never called.
     public AndroidPermissionCallback(Action<string> onGrantedCallback, Action<string> onDeniedCallback)

@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in and the Graph API are answered
 // here, as no Facebook server is reachable. Not the maker's code.
-// One stand-in user logs in; "/me/friends" lists FriendIds (when "user_friends" was asked for); log-outs
-// and app events are not sent, only recorded in Calls.
+// One stand-in user logs in; the Graph API answers "/me/friends", the only query the game makes, with
+// FriendIds (when "user_friends" was asked for); log-outs and app events are not sent.
 // Answers come a frame later, as the SDK's come back from the Facebook app or the network.
 using System.Collections.Generic;
 using System.Linq;
@@ -77,9 +77,6 @@ namespace Facebook.Unity
         public static string UserId = "100000000000001";
         public static List<string> FriendIds = new List<string>();
 
-        // LogOut, ActivateApp and LogAppEvent calls, in order.
-        public static readonly List<string> Calls = new List<string>();
-
         const string TokenString = "StandInAccessToken1";
         static bool friendsGranted;
 
@@ -106,7 +103,6 @@ namespace Facebook.Unity
 
         public static void LogOut()
         {
-            Calls.Add("LogOut");
             AccessToken.CurrentAccessToken = null;
         }
 
@@ -117,26 +113,20 @@ namespace Facebook.Unity
             {
                 result = Result.Failed("An active access token must be used to query information about the current user.");
             }
-            else if (query.TrimStart('/') == "me/friends")
+            else
             {
                 List<string> ids = friendsGranted ? FriendIds : new List<string>();
                 result = new Result(new Dictionary<string, object> { { "data", ids.Select(id => new Dictionary<string, object> { { "id", id } }).ToList() } });
-            }
-            else
-            {
-                result = Result.Failed("The stand-in Graph API does not answer " + query);
             }
             Host.NextFrame(() => callback(result));
         }
 
         public static void ActivateApp()
         {
-            Calls.Add("ActivateApp");
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters)
         {
-            Calls.Add("LogAppEvent " + logEvent);
         }
     }
 

@@ -1,24 +1,21 @@
 // Stand-in for Firebase Analytics (Firebase.Analytics). Not the maker's code.
 // Nothing is sent anywhere: each logged event is kept in Logged, where a test can read it (its name and
-// its parameters).
+// its parameters' values).
 using System.Collections.Generic;
 
 namespace Firebase.Analytics
 {
     public class Parameter
     {
-        public readonly string Name;
-        public readonly object Value;
+        public object Value;
 
         public Parameter(string parameterName, string parameterValue)
         {
-            Name = parameterName;
             Value = parameterValue;
         }
 
         public Parameter(string parameterName, double parameterValue)
         {
-            Name = parameterName;
             Value = parameterValue;
         }
     }
@@ -26,7 +23,7 @@ namespace Firebase.Analytics
     public static class FirebaseAnalytics
     {
         // Every logged event: its name and its parameters, in order.
-        public static readonly List<KeyValuePair<string, Parameter[]>> Logged = new List<KeyValuePair<string, Parameter[]>>();
+        public static List<KeyValuePair<string, Parameter[]>> Logged = new List<KeyValuePair<string, Parameter[]>>();
 
         public static void LogEvent(string name, params Parameter[] parameters)
         {

@@ -128,7 +128,7 @@ namespace Firebase.Database
         internal FirebaseDatabase db;
         internal string[] path;
         bool byValue;
-        object start, end;
+        double? start, end;
         int first, last;
 
         public Query OrderByValue()
@@ -174,11 +174,12 @@ namespace Firebase.Database
             if (node != null && (byValue || start != null || end != null || first > 0 || last > 0))
             {
                 IEnumerable<KeyValuePair<string, object>> children = node;
+                // Only numbers are ordered: the queried children are scores.
                 if (byValue)
                 {
-                    children = children.OrderBy(c => c.Value, Comparer<object>.Create(CompareValues));
+                    children = children.OrderBy(c => Convert.ToDouble(c.Value));
                 }
-                children = children.Where(c => (start == null || CompareValues(c.Value, start) >= 0) && (end == null || CompareValues(c.Value, end) <= 0));
+                children = children.Where(c => (start == null || Convert.ToDouble(c.Value) >= start) && (end == null || Convert.ToDouble(c.Value) <= end));
                 if (first > 0)
                 {
                     children = children.Take(first);
@@ -191,30 +192,6 @@ namespace Firebase.Database
                 value = node.Count == 0 ? null : node;
             }
             return Task.FromResult(new DataSnapshot(path.LastOrDefault(), value));
-        }
-
-        // The server's value order: booleans, then numbers, then strings, then nodes.
-        static int CompareValues(object a, object b)
-        {
-            int rank = Rank(a) - Rank(b);
-            if (rank != 0 || a is Dictionary<string, object>)
-            {
-                return rank;
-            }
-            if (a is string)
-            {
-                return string.CompareOrdinal((string)a, (string)b);
-            }
-            if (a is bool)
-            {
-                return ((bool)a).CompareTo((bool)b);
-            }
-            return Convert.ToDouble(a).CompareTo(Convert.ToDouble(b));
-        }
-
-        static int Rank(object value)
-        {
-            return value is bool ? 0 : value is string ? 2 : value is Dictionary<string, object> ? 3 : 1;
         }
     }
 

@@ -7,7 +7,7 @@ public enum IronSourceBannerPosition
 
 public class IronSourceBannerSize
 {
-    public static readonly IronSourceBannerSize BANNER = new IronSourceBannerSize();
+    public static IronSourceBannerSize BANNER = new IronSourceBannerSize();
 }
 
 public class IronSource

@@ -74,7 +74,7 @@ namespace UnityEngine
     // AudioClip...) is a blank placeholder.
     public static class Resources
     {
-        static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        static Dictionary<string, Object> cache = new Dictionary<string, Object>();
         internal static void Clear() { cache.Clear(); }
 
         public static T Load<T>(string path) where T : Object

@@ -20,20 +20,20 @@ namespace UnityEngine
         public const float DeltaTime = 0.02f;
         internal static double now;
         internal static int frameCount;
-        internal static readonly List<GameObject> roots = new List<GameObject>();
+        internal static List<GameObject> roots = new List<GameObject>();
         internal static List<GameObject> held;                // objects made while a scene is built (no Awake yet)
-        internal static readonly List<Object> destroyQueue = new List<Object>();
-        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
-        internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        static readonly List<Action> nextFrame = new List<Action>();
-        static readonly MainThreadScheduler scheduler = new MainThreadScheduler();
-        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+        internal static List<Object> destroyQueue = new List<Object>();
+        internal static List<Coroutine> coroutines = new List<Coroutine>();
+        internal static List<AsyncOperation> loads = new List<AsyncOperation>();
+        internal static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static List<Action> nextFrame = new List<Action>();
+        static MainThreadScheduler scheduler = new MainThreadScheduler();
+        static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static bool draining;
 
         public static bool QuitRequested { get; internal set; }
         // What the scripts logged with Debug.LogError and the exceptions they threw (Unity logs and goes on).
-        public static readonly List<string> Errors = new List<string>();
+        public static List<string> Errors = new List<string>();
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
@@ -277,7 +277,7 @@ namespace UnityEngine
 
         sealed class MainThreadScheduler : TaskScheduler
         {
-            readonly Queue<Task> queue = new Queue<Task>();
+            Queue<Task> queue = new Queue<Task>();
             protected override void QueueTask(Task task) { lock (queue) queue.Enqueue(task); }
             protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) { return false; }
             protected override IEnumerable<Task> GetScheduledTasks() { lock (queue) return queue.ToArray(); }
@@ -322,15 +322,15 @@ namespace UnityEngine
 
     public sealed class WaitForSeconds
     {
-        internal readonly float seconds;
+        internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     // The scripts yield null, a WaitForSeconds or a WWW (done when made).
     public sealed class Coroutine
     {
-        internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
         internal bool done;
         double until;
         int frame;

@@ -25,8 +25,8 @@ namespace UnityEngine
     // Wraps a C# object (or, for a class, its static side).
     public class AndroidJavaObject : IDisposable
     {
-        readonly object target;
-        readonly Type type;
+        object target;
+        Type type;
 
         internal AndroidJavaObject(object target, Type type) { this.target = target; this.type = type; }
 
@@ -62,7 +62,7 @@ namespace UnityEngine
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        static readonly Dictionary<string, Type> classes = new Dictionary<string, Type>();
+        static Dictionary<string, Type> classes = new Dictionary<string, Type>();
 
         public AndroidJavaClass(string className) : base(null, Find(className)) { }
 

@@ -29,16 +29,14 @@ namespace UnityEngine
         }
     }
 
-    // Pixels in memory; LoadImage takes the size from a PNG header (the pixels are not decoded).
+    // Pixels in memory.
     public class Texture2D : Object
     {
         Color[] pixels;
         public int width { get; private set; }
         public int height { get; private set; }
 
-        public Texture2D(int width, int height) { Resize(width, height); }
-
-        void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -50,15 +48,6 @@ namespace UnityEngine
 
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
         public void Apply() { }
-
-        public bool LoadImage(byte[] data)
-        {
-            if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
-            Resize(BigEndian(data, 16), BigEndian(data, 20));
-            return true;
-        }
-
-        static int BigEndian(byte[] d, int i) { return d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]; }
     }
 
     public class Sprite : Object
@@ -142,7 +131,7 @@ namespace UnityEngine
     // Done when made: a coroutine that yields it goes on in the next frame.
     public class WWW : IDisposable
     {
-        readonly string url;
+        string url;
         public byte[] bytes { get; private set; } = new byte[0];
         public string error { get; private set; }
         public float progress { get { return 1; } }
@@ -157,7 +146,8 @@ namespace UnityEngine
             catch (Exception) { error = "Couldn't open file " + path; }
         }
 
-        public Texture2D texture { get { var t = new Texture2D(8, 8); t.LoadImage(bytes); return t; } }
+        // Blank: no image is decoded (the only one asked for, a profile photo over https, never loads).
+        public Texture2D texture { get { return new Texture2D(8, 8); } }
         public AudioClip GetAudioClip() { return AudioClip.FromBytes(bytes, Path.GetFileName(url)); }
         public void Dispose() { }
     }

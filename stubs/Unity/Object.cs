@@ -116,10 +116,10 @@ namespace UnityEngine
     {
         internal static bool loadingAsset;     // set by the view reader: what it makes is a prototype
         static int created;
-        internal readonly int id = created++;
-        internal readonly bool asset;
+        internal int id = created++;
+        internal bool asset;
         internal bool keep, activeSelfField = true;
-        internal readonly List<Component> components = new List<Component>();
+        internal List<Component> components = new List<Component>();
         Transform tr;
 
         public GameObject(string name, params Type[] components)
@@ -254,7 +254,7 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         internal Transform parentT;
-        internal readonly List<Transform> children = new List<Transform>();
+        internal List<Transform> children = new List<Transform>();
 
         public Transform parent { get { return parentT; } }
         public int childCount { get { return children.Count; } }

@@ -59,9 +59,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
+        List<UnityAction> listeners = new List<UnityAction>();
         // Calls wired in the view file (kept by Instantiate, pointed at the copy's scripts).
-        internal readonly List<(Object target, string method, string arg)> calls = new List<(Object, string, string)>();
+        internal List<(Object target, string method, string arg)> calls = new List<(Object, string, string)>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
 

@@ -2,7 +2,7 @@
 // GameObject for Resources.Load. Not a Unity format. One line an object:
 //     <path> [: <Component> field=value ... | <Component> ...]
 // "." is the root (named after the file), other paths lie under it, a parent before its children, in
-// sibling order. Every object has a RectTransform. Values: numbers, true/false, "strings" (\" \\ \n),
+// sibling order. Every object has a RectTransform. Values: numbers, true/false, "strings" (no escapes),
 // enum member names, @path or @"path with spaces" (an object of this view as the field's type), blank
 // (an art placeholder); fields are public ones. A UnityEvent field takes "Type.Method[ arg]": the script
 // of that Type on the object or its parents, else anywhere in the view. "GameObject active=false" starts
@@ -119,14 +119,7 @@ namespace UnityEngine
 
         static string Unquote(string v)
         {
-            if (!v.StartsWith("\"")) return v;
-            var sb = new StringBuilder();
-            for (int i = 1; i < v.Length - 1; i++)
-            {
-                if (v[i] == '\\') { i++; sb.Append(v[i] == 'n' ? '\n' : v[i]); }
-                else sb.Append(v[i]);
-            }
-            return sb.ToString();
+            return v.StartsWith("\"") ? v.Substring(1, v.Length - 2) : v;
         }
 
         // Splits at spaces outside quotes.
@@ -135,13 +128,11 @@ namespace UnityEngine
             var parts = new List<string>();
             var sb = new StringBuilder();
             bool quoted = false;
-            for (int i = 0; i < s.Length; i++)
+            foreach (char c in s)
             {
-                char c = s[i];
                 if (c == ' ' && !quoted) { if (sb.Length > 0) parts.Add(sb.ToString()); sb.Clear(); continue; }
                 if (c == '"') quoted = !quoted;
-                else if (c == '\\' && quoted && i + 1 < s.Length) sb.Append(s[i++]);
-                sb.Append(s[i]);
+                sb.Append(c);
             }
             if (sb.Length > 0) parts.Add(sb.ToString());
             return parts;
