@@ -41,14 +41,16 @@ public class AnalyticsTests
         Assert.Equal(21, FirebaseAnalytics.Logged.Count);
         Assert.Equal(new object[] { "SHOP", "Button_Shop" }, FirebaseAnalytics.Logged[0].Value.Select(p => p.Value));
 
-        // A pause saves the session time and the counters (the shop's free video was watched); a short
-        // break keeps the session, 30 minutes away start a new one.
+        // A pause adds the active seconds to the session time and saves the counters (the shop's free video
+        // was watched); a short break keeps the session, 30 minutes away start a new one.
+        a.startActiveTime = DateTime.Now.AddSeconds(-100);
         Host.Pause(true);
-        Assert.InRange(PlayerPrefs.GetFloat("Session_Duration"), 0, 60);
+        Assert.Equal(100, PlayerPrefs.GetFloat("Session_Duration"));
         Assert.Equal(1, PlayerPrefs.GetInt("up_videoads_finish"));
         Host.Pause(false);
         Assert.Equal(1, a.sessionID);
         Host.Pause(true);
+        Assert.Equal(100, PlayerPrefs.GetFloat("Session_Duration"));
         a.lastActiveTime = DateTime.Now.AddMinutes(-31);
         Host.Pause(false);
         Assert.Equal(2, PlayerPrefs.GetInt("Session_ID"));

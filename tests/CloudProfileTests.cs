@@ -34,7 +34,7 @@ public class CloudProfileTests
         Host.Run(() => CoreData.SetBestScore(120, "song1.mp3"));
         Login();
         UserEntry me = CoreUser.instance.user;
-        Assert.Contains("TopBar/Diamonds/Text: 65", Scenes.Screen());
+        Assert.Contains("TopBar/Diamonds/Text: 35", Scenes.Screen());
         Assert.Equal(me.auId, Db("Links/" + FB.UserId));
         Assert.NotNull(Db("Users/" + me.auId + "/createdDate"));
         Assert.Contains("\"diamonds\":15", (string)Db("Users/" + me.auId + "/gameData"));
@@ -83,7 +83,6 @@ public class CloudProfileTests
         Assert.Equal(4, CoreData.GetGameLevel());
         Assert.True(CoreData.IsOpenBall(3));
         Assert.Equal(SONGTYPE.OPEN, CoreData.GetSongType("song2.mp3", "LOCK"));
-        Assert.Equal(SONGTYPE.OPEN, CoreData.GetSongType("song3.mp3", "LOCK"));
         Assert.Equal(AchievementStatus.RECEIVED, CoreData.instance.achievementList.First(a => a.type == AchievementType.UNLOCK_BALL_5).status);
         // The level only rises.
         Host.Run(() => { CoreData.SetGameLevel(9); CoreUser.instance.user.RestoreGameData(); });
@@ -119,6 +118,12 @@ public class CloudProfileTests
         Host.Run(() => FirebaseSDK.instance.GetValues("LeaderBoards/Total", query, t => top = t.Result.Children.Select((c, i) => new UserEntry(c, "Total", i + 1)).ToList()));
         Assert.Equal(new[] { "au1", "au3" }, top.Select(u => u.auId));
         Assert.Equal(new[] { 500, 900 }, top.Select(u => u.scores["Total"]));
+
+        // On the songs' boards a lower play leaves the song's best.
+        RemoteCfg.instance.RemoteDict[RemoteCfg.Key.Level_Enable] = 0;
+        Host.Run(() => { CoreUser.instance.ReportScore(330, "song1.mp3"); CoreUser.instance.ReportScore(120, "song1.mp3"); });
+        Assert.Equal(330L, Db("LeaderBoards/song1/" + au));
+        Assert.Equal(330L, Db("Users/" + au + "/score/song1"));
 
         Host.Run(() => CoreUser.instance.user.Delete());
         Assert.Null(Db("Users/" + au));

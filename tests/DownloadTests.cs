@@ -18,7 +18,7 @@ public class DownloadTests
         Host.Run(() => Util.GoToGamePlay("song3.mp3"));
         Host.Frame();
         Assert.Contains("TopBar/OverlayCanvas/Tips(Clone)", string.Join("\n", Scenes.Screen()));
-        Assert.Contains("SceneFader/Canvas/LoadingBar/Percent: 100%", Scenes.Screen());
+        Assert.True(SceneFader.instance.loadingBar.activeSelf);
         Assert.True(Host.RunUntil(() => InGame("song3.mp3")));
         Assert.Equal(File.ReadAllBytes(Path.Combine(data, "song3.mp3")), File.ReadAllBytes(Path.Combine(System.AppContext.BaseDirectory, "content", "song3.mp3")));
         Assert.Equal(1, CoreData.GetSongVersion("song3.mp3"));
@@ -50,6 +50,16 @@ public class DownloadTests
         Assert.False(SceneFader.instance.canvas.activeSelf);
         Host.Run(() => MessagePopup.instance.Close());
         Host.RunSeconds(1);
+
+        // A failed update of a song on the device plays the older copy.
+        foreach (string file in new[] { "song1.mp3", "song1.bin" })
+            File.Copy(Path.Combine(System.AppContext.BaseDirectory, "content", file), Path.Combine(data, file), true);
+        CoreData.SetSongVersion("song1.mp3", 0);
+        RemoteFilesData.instance.baseUrl = "file:///nowhere/";
+        Host.Run(() => HomeManager.instance.Play());
+        Assert.True(Host.RunUntil(() => InGame("song1.mp3")));
+        Host.Run(() => GameController.c.OffGame());
+        Assert.True(Host.RunUntil(Scenes.HomeShown));
 
         // A song on the device whose music does not load: dropped after 5 s.
         File.WriteAllText(Path.Combine(data, "song1.mp3"), "not music");

@@ -28,9 +28,12 @@ public class EffectsTests
         Host.Reset();
         var line = new GameObject("Line", typeof(RectTransform), typeof(Image)).AddComponent<BackgroundLine>();
         Host.Frame();
+        line.transform.localPosition = Vector3.one * 999;
         Host.Run(() => line.RunAnimation());
         Image image = line.GetComponent<Image>();
+        // moved to a random x on the 480 wide screen, y 0
         Assert.InRange(line.transform.localPosition.x, -240f, 240f);
+        Assert.Equal(0f, line.transform.localPosition.y);
         Assert.Equal(15f / 255, image.color.a, 4);
         var widths = new List<float>();
         for (int i = 0; i < 100; i++) { Host.Frame(); widths.Add(image.rectTransform.sizeDelta.x); }

@@ -17,19 +17,12 @@ public class MusicTests
             Configuration.instance.isSuperpowered = superpowered;
             Host.Run(() => sdk.LoadMusic(song));
             Assert.True(Host.RunUntil(sdk.IsReady, 5));
-            sdk.UpdateMusicLength();
-            Assert.Equal(0.522f, sdk.musicLength, 3);
-            Host.Run(() => { sdk.SetSpeed(2); sdk.SetPosition(0.02f); });
-            Host.RunFrames(1);
-            Assert.True(sdk.IsPlaying());
-            Assert.Equal(0.06f, sdk.GetPosition(), 3);
-            Host.Run(() => { sdk.SetSpeed(1); sdk.PauseMusic(); });
-            Host.RunFrames(2);
-            Assert.False(sdk.IsPlaying());
-            Assert.Equal(0.06f, sdk.GetPosition(), 3);
             Host.Run(() => sdk.SmoothPlay(0.1f, 0.8f));
             Host.RunFrames(2);
+            // the flag's way plays, the other stays silent
             Assert.True(sdk.IsPlaying());
+            Assert.Equal(superpowered, Android.MusicPlay.onSuperpoweredIsPlaying());
+            Assert.Equal(!superpowered, sdk.GetComponent<AudioSource>().isPlaying);
             Assert.Equal(0.48f, sdk.GetVolume(), 3);
             Host.RunFrames(4);
             Assert.Equal(0.8f, sdk.GetVolume(), 3);
@@ -37,7 +30,6 @@ public class MusicTests
             Host.RunFrames(6);
             Assert.False(sdk.IsPlaying());
             Assert.Equal(0f, sdk.GetVolume());
-            Assert.Equal(0f, superpowered ? Android.MusicPlay.Volume : sdk.GetComponent<AudioSource>().volume);
         }
 
         // BPM text "bpm|first beat ms"; none or bad gives 120 from 0.

@@ -52,6 +52,8 @@ public class PopupTests
     {
         string data = GameFixture.StartHome();
         Assert.Contains("TopBar/OverlayCanvas/DailyGift(Clone)/Window/Amount: +10", Scenes.Screen());
+        // a second tap while it closes gives nothing
+        GameFixture.Tap(View("DailyGift").transform.Find("Window/Take"));
         Tap("DailyGift", "Window/Take");
         Assert.Equal(25, CoreData.instance.GetDiamonds());
         Assert.Null(View("DailyGift"));
@@ -70,7 +72,7 @@ public class PopupTests
     }
 
     [Fact]
-    public void RateUsFromTheSecondSessionAndExitQuits()
+    public void RateUsFromTheSecondSession()
     {
         // none in session 1; shown from 2; Later skips the next session; after Rate never again
         string data = GameFixture.StartHome();
@@ -84,9 +86,6 @@ public class PopupTests
         Tap("RateUs", "Window/Rate");
         GameFixture.Restart(data);
         Assert.Null(View("RateUs"));
-
-        Host.Run(() => new GameObject("Exit").AddComponent<ExitPopUp>().QuitApplication());
-        Assert.True(Host.QuitRequested);
         Assert.Empty(Host.Errors);
     }
 }

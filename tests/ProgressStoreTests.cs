@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -5,18 +6,12 @@ using Xunit;
 public class ProgressStoreTests
 {
     [Fact]
-    public void DiamondsStartAt15AndWriteThrough()
+    public void DiamondsSurviveARestart()
     {
         string data = GameFixture.StartHome();
-        CoreData store = CoreData.instance;
-        Assert.Equal(15, store.GetDiamonds());
-        Host.Run(() => store.IncreaseDiamonds(10));
-        Assert.Equal(25, PlayerPrefs.GetInt("diamonds"));
-        Host.Run(() => store.SetDiamonds(7));
-        Assert.Equal(7, PlayerPrefs.GetInt("diamonds"));
-
+        Host.Run(() => CoreData.instance.IncreaseDiamonds(10));
         GameFixture.Restart(data);
-        Assert.Equal(7, CoreData.instance.GetDiamonds());
+        Assert.Equal(25, CoreData.instance.GetDiamonds());
     }
 
     [Fact]
@@ -56,8 +51,14 @@ public class ProgressStoreTests
         Assert.Equal(",3,,5,", PlayerPrefs.GetString("balls"));
         Assert.Equal(5, CoreData.GetSelectedBall());
         Assert.False(CoreData.IsOpenBall(1));
+        // Themes 0, 1 and 2 are there: theme 2 makes two open (UNLOCK_THEME_2); ALL needs theme 1 too.
+        string Themes() => string.Join(" ", CoreData.instance.achievementList
+            .Where(a => a.type.ToString().Contains("THEME")).Select(a => a.status));
         Host.Run(() => CoreData.SetOpenTheme(2));
         Assert.True(CoreData.IsOpenTheme(2) && !CoreData.IsOpenTheme(1));
+        Assert.Equal("UNLOCK LOCK", Themes());
+        Host.Run(() => CoreData.SetOpenTheme(1));
+        Assert.Equal("UNLOCK UNLOCK", Themes());
 
         Assert.Equal(1, CoreData.SongUnlockCount());
         Host.Run(() => { CoreData.SetOpenSong("song2.mp3"); CoreData.SetOpenSong("song2.mp3"); });

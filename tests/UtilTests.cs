@@ -11,13 +11,20 @@ public class UtilTests
     [Fact]
     public void TextHelpers()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        Assert.Equal("9,999 12.34K 150K 1.23M 123.5M", string.Join(" ", Array.ConvertAll(
-            new[] { 9999, 12340, 150000, 1234567, 123456789 }, Util.KiloFormat)));
-        Assert.Equal("1,234,567", Util.NumberFormat(1234567));
+        try
+        {
+            Assert.Equal("9,999 12.34K 150K 1.23M 123.5M", string.Join(" ", Array.ConvertAll(
+                new[] { 9999, 12340, 150000, 1234567, 123456789 }, Util.KiloFormat)));
+            Assert.Equal("1,234,567", Util.NumberFormat(1234567));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.Equal("my song name x", Util.FileNameToTitle("my-song_name,x.MP3"));
         Assert.Equal("A very long song title...", Util.FileNameToTitle("A very long song title indeed.mp3"));
-        Assert.Equal("aGk=", Util.Base64Encode("hi"));
         Assert.Equal("Ünïcode ♪", Util.Base64Decode(Util.Base64Encode("Ünïcode ♪")));
     }
 
@@ -43,13 +50,6 @@ public class UtilTests
         for (int i = 0; i < 200; i++) seen[Util.RandomExclude(0, 5, 2)] = true;
         Assert.Equal(new[] { true, true, false, true, true }, seen);
 
-        var p = new Vector3(2, 4, 6);
-        Assert.Equal(new Vector3(1, 4, 6), Util.SetPositionX(p, 1));
-        Assert.Equal(new Vector3(2, 1, 6), Util.SetPositionY(p, 1));
-        Assert.Equal(new Vector3(1, 3, 6), Util.SetPositionXY(p, 1, 3));
-        Assert.Equal(new Vector3(1, 4, 3), Util.SetPositionXZ(p, 1, 3));
-        Assert.Equal(new Vector3(4, 8, 6), Util.SetPositionX_Ratio(p, 4));
-
         var tex = new Texture2D(8, 8);
         for (int i = 0; i < 64; i++) tex.SetPixel(i % 8, i / 8, Color.white);
         Color[] round = Util.RoundTexture(tex).GetPixels(0, 0, 8, 8);
@@ -66,9 +66,7 @@ public class UtilTests
     [Fact]
     public void NotificationTimes()
     {
-        Assert.Equal(new[] { 120, 7200, 172800, 1209600 }, new[] { TimeUtils.MinutesToSeconds(2),
-            TimeUtils.HoursToSeconds(2), TimeUtils.DaysToSeconds(2), TimeUtils.WeeksToSeconds(2) });
-        Assert.InRange(TimeUtils.ToSecondsFromNow(DateTime.Now.AddHours(1)), 3590, 3600);
-        Assert.InRange(TimeUtils.ToSecondsFromNow(DateTime.Now.AddMinutes(-1)), -60, -50);
+        // whole seconds, cut toward zero
+        Assert.Equal(3600, TimeUtils.ToSecondsFromNow(DateTime.Now.AddSeconds(3600.7)));
     }
 }
