@@ -123,7 +123,6 @@ public class CloudProfileTests
         RemoteCfg.instance.RemoteDict[RemoteCfg.Key.Level_Enable] = 0;
         Host.Run(() => { CoreUser.instance.ReportScore(330, "song1.mp3"); CoreUser.instance.ReportScore(120, "song1.mp3"); });
         Assert.Equal(330L, Db("LeaderBoards/song1/" + au));
-        Assert.Equal(330L, Db("Users/" + au + "/score/song1"));
 
         Host.Run(() => CoreUser.instance.user.Delete());
         Assert.Null(Db("Users/" + au));

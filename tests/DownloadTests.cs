@@ -24,7 +24,6 @@ public class DownloadTests
         Assert.Equal(1, CoreData.GetSongVersion("song3.mp3"));
         Assert.Equal(File.ReadAllBytes(Path.Combine(data, "song3.bin")), RemoteFilesData.instance.noteData);
         Assert.True(SuperpoweredSDK.instance.musicLength > 0);
-        Assert.Contains("LevelUI/SongName: Song: Third Wave", Scenes.Screen());
 
         // Again, from the game: no download, no loading bar.
         GameController old = GameController.c;

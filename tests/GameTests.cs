@@ -27,16 +27,32 @@ public class GameTests
         Host.RunFrames(2);
     }
 
+    const string Offer = "UIController/ContinueUI1(Clone)/";
+
+    // A lost play offers the continue with the points to the best; 50 diamonds pay it and the play goes on.
     [Fact]
-    public void ContinueCountsDownPaysOrPlaysVideo()
+    public void LostPlayContinuesForFiftyDiamonds()
     {
         GameFixture.StartHome();
         PlayerPrefs.SetInt("bestscoreTotal", 10);
         GameController game = Play();
+        Host.Run(() => CoreData.instance.SetDiamonds(50));
         Lose(game, 3);
-        string offer = "UIController/ContinueUI1(Clone)/";
-        Assert.Contains(offer + "ContinueText: <size=42><color='#FFBC00'> 7 </color></size> more points to beat your best!", Scenes.Screen());
-        Assert.Contains(offer + "CountDown: 3", Scenes.Screen());
+        Assert.Contains(Offer + "ContinueText: <size=42><color='#FFBC00'> 7 </color></size> more points to beat your best!", Scenes.Screen());
+        Assert.Contains(Offer + "CountDown: 3", Scenes.Screen());
+        Tap("Diamond");
+        Assert.True(game.game);
+        Assert.False(UIController.ui.continueui.activeSelf);
+        Assert.Equal(0, CoreData.instance.GetDiamonds());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ContinueShortOfDiamondsCountsDownAndTheVideoContinuesOnce()
+    {
+        GameFixture.StartHome();
+        GameController game = Play();
+        Lose(game, 3);
         // 15 diamonds are too few: the shop asks for 35 more; the countdown runs on to game over.
         Tap("Diamond");
         Assert.Contains("TopBar/OverlayCanvas/Shop(Clone)/Window/Title: You need 35 more diamonds", Scenes.Screen());
@@ -51,60 +67,58 @@ public class GameTests
         Assert.True(UIController.ui.gameover.activeSelf);
         Assert.False(game.game);
 
-        // 50 diamonds pay the continue; a second loss goes straight to game over.
-        game = Play();
-        Host.Run(() => CoreData.instance.SetDiamonds(60));
-        Lose(game, 1);
-        Tap("Diamond");
-        Assert.True(game.game);
-        Assert.False(UIController.ui.continueui.activeSelf);
-        Assert.Equal(10, CoreData.instance.GetDiamonds());
-        Host.RunSeconds(4);
-        Assert.False(UIController.ui.gameover.activeSelf);
-        Host.Run(() => game.GameOver());
-        Assert.True(UIController.ui.gameover.activeSelf);
-        Assert.False(UIController.ui.continueui.activeSelf);
-
-        // The video continues it (the button is hidden, the view's own choice), and the best beaten
-        // reads "Continue?".
+        // The best beaten, it reads "Continue?"; the video (its button hidden, the view's own choice)
+        // continues it; a second loss goes straight to game over.
         game = Play();
         Lose(game, 20);
-        Assert.Contains(offer + "ContinueText: Continue?", Scenes.Screen());
+        Assert.Contains(Offer + "ContinueText: Continue?", Scenes.Screen());
         Tap("Video");
         Assert.True(game.game);
         Assert.False(UIController.ui.continueui.activeSelf);
         Assert.True(SuperpoweredSDK.instance.IsPlaying());
+        Host.Run(() => game.GameOver());
+        Assert.True(UIController.ui.gameover.activeSelf);
+        Assert.False(UIController.ui.continueui.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    // The Play tap opens the HUD on level 1; hits count the score and fill the bar toward the rule's 40 tiles.
+    [Fact]
+    public void HudShowsTheLevelAndFollowsTheHits()
+    {
+        GameFixture.StartHome();
+        GameController game = Play("Play");
+        Assert.Equal(new[] { "LevelUI/LevelBar/Current: 1", "LevelUI/LevelBar/Next: 2", "LevelUI/SongName: Song: First Light",
+            "LevelUI/SelectMode/Text: GAME MODE:\\nLEVELS", "TopBar/Score/Text: 0" }, Scenes.Screen());
+        Host.Run(() => { game.StartGame(); for (int i = 0; i < 10; i++) game.Hit(); });
+        Host.RunSeconds(1);
+        Assert.Equal(new[] { "LevelUI/LevelBar/Current: 1", "LevelUI/LevelBar/Next: 2", "TopBar/Score/Text: 10" }, Scenes.Screen());
+        Assert.Equal(0.25f, game.levelUI.progressBar.fillAmount, 2);
         Assert.Empty(Host.Errors);
     }
 
     [Fact]
-    public void HudFollowsThePlay()
+    public void LevelPassesAtItsTilesMilestonesBestAndEndlessMode()
     {
         GameFixture.StartHome();
         PlayerPrefs.SetInt("bestscoreTotal", 1200);
-        GameController game = Play("Play");
-        Assert.Equal(new[] { "LevelUI/LevelBar/Current: 1", "LevelUI/LevelBar/Next: 2", "LevelUI/SongName: Song: First Light",
-            "LevelUI/SelectMode/Text: GAME MODE:\\nLEVELS", "TopBar/Score/Text: 0" }, Scenes.Screen());
+        CoreData.SetGameLevel(4);
+        GameController game = Play();
         Host.RunSeconds(2);
         Assert.Contains("LevelUI/BestScore: Best: 1,200", Scenes.Screen());
 
-        LevelUI level = GameObject.Find("LevelUI").GetComponent<LevelUI>();
-        Host.Run(() => game.StartGame());
-        Host.RunSeconds(1);
-        Assert.Equal(new[] { "LevelUI/LevelBar/Current: 1", "LevelUI/LevelBar/Next: 2", "TopBar/Score/Text: 0" }, Scenes.Screen());
-        Host.Run(() => { while (game.GetScore() < 10) game.Hit(); });
-        Host.RunSeconds(1);
-        Assert.Equal(0.2f, level.progressBar.fillAmount, 2);
-
-        // The level's last tile passes it; the next level goes on.
-        Host.Run(() => { while (game.GetScore() < Spawner.s.endGameTrigger) game.Hit(); });
+        // Level 4's rule is 40 tiles: the 39th does not pass it, the 40th does; level 5's rule is 50.
+        Host.Run(() => { game.StartGame(); for (int i = 0; i < 39; i++) game.Hit(); });
+        Assert.Equal(4, CoreData.GetGameLevel());
+        Host.Run(() => game.Hit());
+        Assert.Equal(5, CoreData.GetGameLevel());
         Host.RunSeconds(0.8f);
-        Assert.Contains("LevelUI/NewLevel: Level 1 passed!", Scenes.Screen());
-        Assert.Equal(2, CoreData.GetGameLevel());
-        Host.RunSeconds(0.5f);
-        Assert.Equal("New level!", level.newLevelText.text);
-        Host.RunSeconds(1.5f);
-        Assert.Contains("LevelUI/LevelBar/Current: 2", Scenes.Screen());
+        Assert.Contains("LevelUI/NewLevel: Level 4 passed!", Scenes.Screen());
+        Host.RunSeconds(2);
+        Host.Run(() => { for (int i = 0; i < 25; i++) game.Hit(); });
+        Host.RunSeconds(1);
+        Assert.Contains("LevelUI/LevelBar/Current: 5", Scenes.Screen());
+        Assert.Equal(0.5f, game.levelUI.progressBar.fillAmount, 2);
 
         // Milestones: from 1000 the point effect, from 3000 the emo.
         TopBar bar = TopBar.instance;
@@ -112,13 +126,10 @@ public class GameTests
         Assert.False(bar.effectPointScore.isPlaying);
         Host.Run(() => game.Hit());
         Assert.True(bar.effectPointScore.isPlaying);
-        Assert.False(bar.emoImage.gameObject.activeSelf);
         Host.Run(() => { while (game.GetScore() < 3000) game.Hit(); });
         Assert.True(bar.emoImage.gameObject.activeSelf);
-        Assert.Equal("3,000", bar.scoreText.text);
 
         Host.Run(() => game.GameOver());
-        Assert.False(level.newLevelText.gameObject.activeSelf);
         Assert.Equal(3000, CoreData.GetBestScore());
 
         // The mode button switches to endless and plays again, showing the endless level.

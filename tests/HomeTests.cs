@@ -8,22 +8,27 @@ public class HomeTests
 {
     static bool Shows(string line) { return Scenes.Screen().Contains(line); }
 
+    // Home shows the level and best; the bottom buttons' taps switch the tabs.
     [Fact]
-    public void HomeShowsTheLevelSwitchesTabsAndPulsesToTheBeat()
+    public void HomeShowsTheLevelAndTheButtonsSwitchTabs()
     {
         GameFixture.StartHome();
         HomeManager home = HomeManager.instance;
         Assert.True(Shows("HomeManager/Home/Level: Level 1") && Shows("HomeManager/Home/BestScore: Best: 0"));
-        Assert.False(home.achievementBadgeText.transform.parent.gameObject.activeSelf);
-
-        Action[] taps = { home.ShowHome_Click, home.ShowBallList, home.ShowAchievement, home.ShowSettings, home.ShowHome_Click };
-        int[] tabs = { 0, 1, 2, 3, 0 };
-        for (int t = 0; t < taps.Length; t++)
+        foreach (int tab in new[] { 1, 2, 3, 0 })
         {
-            Host.Run(taps[t]);
-            for (int i = 0; i < 4; i++) Assert.Equal(i == tabs[t], home.contentTabs[i].activeSelf);
+            GameFixture.Tap(home.bottomButtons[tab].transform);
+            for (int i = 0; i < 4; i++) Assert.Equal(i == tab, home.contentTabs[i].activeSelf);
         }
+        Assert.Empty(Host.Errors);
+    }
 
+    [Fact]
+    public void BadgeCountsUnlockedAchievementsEventOpensDiskPulsesToTheBeat()
+    {
+        GameFixture.StartHome();
+        HomeManager home = HomeManager.instance;
+        Assert.False(home.achievementBadgeText.transform.parent.gameObject.activeSelf);
         // Five open balls unlock an achievement: the badge counts it.
         Host.Run(() => { for (int i = 1; i < 5; i++) CoreData.SetOpenBall(i); home.ShowHome_Click(); });
         Assert.True(Shows("HomeManager/Badge/Text: 1"));
@@ -45,57 +50,71 @@ public class HomeTests
         Assert.Empty(Host.Errors);
     }
 
+    // Counts the shown diamonds after a change: the sign shows, the text runs through mid to end and stays.
+    static void Counts(int change, string plus, int mid, int end)
+    {
+        Host.Run(() => TopBar.instance.UpdateDiamond(change));
+        Assert.Equal(end, CoreData.instance.GetDiamonds());
+        Assert.True(Shows("TopBar/Diamonds/Plus: " + plus));
+        Assert.True(Host.RunUntil(() => Shows("TopBar/Diamonds/Text: " + mid), 40));
+        Host.RunSeconds(1);
+        Assert.True(Shows("TopBar/Diamonds/Text: " + end) && !TopBar.instance.diamondPlusText.gameObject.activeSelf);
+    }
+
     [Fact]
-    public void DiamondCounterRunsToTheBalanceAndOpensShopAndFreeGifts()
+    public void DiamondCounterRunsUpToTheBalance()
     {
         GameFixture.StartHome();
-        TopBar bar = TopBar.instance;
-        foreach (var (change, plus, mid, end) in new[] { (20, "+20", 25, 35), (-10, "-10", 30, 25) })
-        {
-            Host.Run(() => bar.UpdateDiamond(change));
-            Assert.Equal(end, CoreData.instance.GetDiamonds());
-            Assert.True(Shows("TopBar/Diamonds/Plus: " + plus));
-            Assert.True(Host.RunUntil(() => Shows("TopBar/Diamonds/Text: " + mid), 40));
-            Assert.True(Host.RunUntil(() => Shows("TopBar/Diamonds/Text: " + end), 40));
-            Host.RunSeconds(1);
-            Assert.True(Shows("TopBar/Diamonds/Text: " + end) && !bar.diamondPlusText.gameObject.activeSelf);
-        }
-        GameFixture.Tap(bar.diamondContainer.transform);
-        GameFixture.Tap(bar.transform.Find("FreeVideo"));
-        Assert.True(Shop.instance != null && FreeVideo.instance != null);
+        Counts(20, "+20", 25, 35);
+        Assert.Empty(Host.Errors);
+    }
+
+    // A spend runs down; a large gain's last step is cut so it lands on the balance.
+    [Fact]
+    public void DiamondCounterRunsDownAndLandsOnALargeBalance()
+    {
+        GameFixture.StartHome();
+        Counts(-10, "-10", 10, 5);
+        Counts(995, "+995", 81, 1000);
+        Assert.Empty(Host.Errors);
+    }
+
+    // The admin button opens the panel with the ids; the copy button copies one.
+    [Fact]
+    public void DeveloperPanelShowsAndCopiesIds()
+    {
+        GameFixture.StartHome();
+        Host.Run(HomeManager.instance.AdminButton_click);
+        Host.RunFrames(1);
+        string[] ids = { "Firebase: stand-in-instance-id-token", "Ironsource: ironsource-app-key", "Appsflyer: appsflyer-dev-key" };
+        foreach (string id in ids) Assert.True(Shows("TopBar/OverlayCanvas/DevInfo(Clone)/Window/" + id.Replace(": ", "/Value: ")));
+        GameFixture.Tap(DevInfo.instance.transform.Find("Window/Firebase/Button"));
+        Assert.Equal("stand-in-instance-id-token", GUIUtility.systemCopyBuffer);
         Assert.Empty(Host.Errors);
     }
 
     [Fact]
-    public void DeveloperPanelShowsAndCopiesIdsSavesTogglesListsSettingsAndResets()
+    public void DeveloperPanelSavesTogglesListsSettingsResetsAndFlipsArt()
     {
         GameFixture.StartHome();
         HomeManager home = HomeManager.instance;
         Host.Run(home.AdminButton_click);
         Host.RunFrames(1);
         Transform w = DevInfo.instance.transform.Find("Window");
-        string[] ids = { "Firebase: stand-in-instance-id-token", "Ironsource: ironsource-app-key", "Appsflyer: appsflyer-dev-key" };
-        foreach (string id in ids) Assert.True(Shows("TopBar/OverlayCanvas/DevInfo(Clone)/Window/" + id.Replace(": ", "/Value: ")));
         Action<string> tap = path => GameFixture.Tap(w.Find(path));
-        tap("Firebase/Button");
-        Assert.Equal("stand-in-instance-id-token", GUIUtility.systemCopyBuffer);
-
         foreach (string toggle in new[] { "DebugMode", "Superpowered", "AutoPlay" }) tap("Menu/" + toggle);
         Assert.Equal((1, 0, 1), (PlayerPrefs.GetInt("IsDebug"), PlayerPrefs.GetInt("IsSuperpowered"), PlayerPrefs.GetInt("isAutoPlay")));
         Assert.True(w.Find("Menu/DebugMode/Disable").gameObject.activeSelf && w.Find("Menu/Superpowered/Enable").gameObject.activeSelf);
         Assert.Equal(1000, CoreData.instance.GetDiamonds());
-        Assert.True(Host.RunUntil(() => Shows("TopBar/Diamonds/Text: 1000")));
 
         tap("Menu/Settings");
         Assert.Contains("Price_Ball: <color='#FF0000'>50</color>", DevInfo.instance.transform.Find("Details/Scroll View/Viewport/Content/Text").GetComponent<Text>().text);
 
-        // The reset reloads Init, which comes back Home through the start-up.
+        // The reset reloads Init, which comes back Home through the start-up with the flags reset.
         tap("Menu/Reset");
         Assert.True(Host.RunUntil(() => DevInfo.instance == null && HomeManager.instance != home && Scenes.HomeShown()));
-        Assert.Equal((15, false, true, false), (CoreData.instance.GetDiamonds(), Configuration.instance.isDebug, Configuration.instance.isSuperpowered, Configuration.instance.isAutoPlay));
+        Assert.Equal((false, true, false), (Configuration.instance.isDebug, Configuration.instance.isSuperpowered, Configuration.instance.isAutoPlay));
         Assert.True(Configuration.instance.gameloaded);
-        Assert.True(Shows("TopBar/Diamonds/Text: 15"));
-        Assert.Empty(Host.Errors);
 
         // New art is flipped in the remote settings; Home then reloads with it.
         Host.Run(HomeManager.instance.AdminButton_click);

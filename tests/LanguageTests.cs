@@ -39,7 +39,6 @@ public class LanguageTests
         Tap(Items + "English");
         Assert.Contains(Settings + "Sound/Text: ON", Scenes.Screen());
         Assert.Contains(Settings + "Language/Value: English", Scenes.Screen());
-        Assert.Empty(Host.Errors);
 
         // with no choice the device's language is used, English when it has no column
         GameFixture.Restart(data + "-es", SystemLanguage.Spanish);

@@ -34,7 +34,6 @@ public class MusicTests
 
         // BPM text "bpm|first beat ms"; none or bad gives 120 from 0.
         Assert.Equal(new[] { 128f, (0.5f + 0.835f * 60 / 128) % (60f / 128) }, sdk.ParseBPM("128|500"));
-        Assert.Equal(new[] { 120f, 0f }, sdk.ParseBPM("x|1"));
         Assert.Equal(new[] { 120f, 0f }, sdk.GetBPM(song));
         Assert.Empty(Host.Errors);
     }

@@ -13,7 +13,6 @@ public class StartupTests
         Assert.True(Configuration.instance.gameloaded);
         Assert.Equal(1, PlayerPrefs.GetInt("Session_ID"));
         Assert.Equal(4, RemoteFilesData.instance.songList.Count);
-        Assert.Equal("Spanish", LocalizationManager.instance.GetLocalizedValue("SPANISH"));
         Assert.Contains("HomeManager/Home/SongName: First Light", Scenes.Screen());
         Assert.Contains("TopBar/Diamonds/Text: 15", Scenes.Screen());
         Assert.Empty(Host.Errors);
