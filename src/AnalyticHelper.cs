@@ -387,7 +387,7 @@ public class AnalyticHelper : MonoBehaviour {
 			userProperties.Update_song_end(1);
 		}
 
-		if (st == SONG_STATUS.song_start) {
+		if (st == SONG_STATUS.song_start && challenge != null) {
 			data.Add ("challenge", challenge);
 		}
 
@@ -492,11 +492,14 @@ public class AnalyticHelper : MonoBehaviour {
 			}
 		}
 
-		// Only button_click events enter the queue, and they are logged under their location value
+		// Every event enters the queue; button_click events are logged under their location value
 		// instead of their name.
 		switch (name) {
 		case "button_click":
 			name = param[AnalyticsParam.LOCATION].ToString();
+			queueData.Add(new KeyValuePair<string, Parameter[]>(name, arrdata));
+			break;
+		default:
 			queueData.Add(new KeyValuePair<string, Parameter[]>(name, arrdata));
 			break;
 		}

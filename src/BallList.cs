@@ -104,10 +104,15 @@ public class BallList : MonoBehaviour
     public void Click(int id)
     {
         SoundManager.instance.PlaySelect();
+        // A locked ball that was not unlocked may still be selectedid; the saved ball is the selected one.
+        selectedid = CoreData.GetSelectedBall();
 
-        // Clears the previous selection marker first; the id passed in must be a valid index into
-        // balls.
-        balls[selectedid].transform.Find("Select").gameObject.SetActive(false);
+        // Clears the previous selection marker when an open ball is tapped; a locked one clears it
+        // in UnlockBall. The id passed in must be a valid index into balls.
+        if (CoreData.IsOpenBall(id))
+        {
+            balls[selectedid].transform.Find("Select").gameObject.SetActive(false);
+        }
 
         if (!CoreData.IsOpenBall(id))
         {
@@ -143,6 +148,7 @@ public class BallList : MonoBehaviour
 
     public void UnlockBall()
     {
+        balls[CoreData.GetSelectedBall()].transform.Find("Select").gameObject.SetActive(false);
         balls[selectedid].transform.Find("Lock").gameObject.SetActive(false);
         balls[selectedid].transform.Find("Select").gameObject.SetActive(true);
         balls[selectedid].transform.Find("Normal").gameObject.SetActive(true);
@@ -173,6 +179,8 @@ public class BallList : MonoBehaviour
         AndroidJavaObject activity = cls.GetStatic<AndroidJavaObject>("currentActivity");
 
         activity.Call("Debug");
+        activity.Dispose();
+        cls.Dispose();
     }
 
     public void PlayVideo()

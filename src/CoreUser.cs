@@ -5,6 +5,7 @@ using UnityEngine;
 using Firebase;
 using Firebase.Auth;
 using Firebase.Database;
+using Firebase.Extensions;
 
 using Facebook.Unity;
 
@@ -35,7 +36,7 @@ public class CoreUser : MonoBehaviour {
     private void GetStats()
     {
         FirebaseSDK.instance.db
-          .Child("Users").GetValueAsync().ContinueWith(task => {
+          .Child("Users").GetValueAsync().ContinueWithOnMainThread(task => {
               if (task.IsFaulted)
               {
               }
@@ -196,7 +197,7 @@ public class CoreUser : MonoBehaviour {
 
 		// Success needs no handling here; the signed-in state is picked up through
 		// AuthStateChanged.
-		FirebaseSDK.instance.auth.SignInWithCredentialAsync(credential).ContinueWith(task => {
+		FirebaseSDK.instance.auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task => {
 
             if (task.IsCanceled || task.IsFaulted)
             {
@@ -218,14 +219,15 @@ public class CoreUser : MonoBehaviour {
 			this.user = new UserEntry(FirebaseSDK.instance.auth.CurrentUser, AccessToken.CurrentAccessToken.UserId);
 			if (isFBBonus) {
 				// The flag is set before the cloud load returns. If that load fails, the user is
-				// cleared, and the next sign-in takes the else path below instead.
+				// cleared and the flag put back, so the next sign-in checks the cloud again.
 				PlayerPrefs.SetInt("bonus_fb_login", 1);
 				Debug.Log("Try loading user data");
-                FirebaseSDK.instance.db.Child("Users").Child(this.user.auId).GetValueAsync().ContinueWith(task => {
+                FirebaseSDK.instance.db.Child("Users").Child(this.user.auId).GetValueAsync().ContinueWithOnMainThread(task => {
                     Debug.Log("Try loading user data completed");
                     if (task == null || task.IsFaulted || task.IsCanceled)
                     {
                         this.user = null;
+                        PlayerPrefs.SetInt("bonus_fb_login", 0);
                         Util.ShowMessage("Can't load the user. Please restart the game!", 0);
                         Debug.Log(task == null ? "Task is null" : task.Exception.ToString());
                     }
@@ -332,7 +334,7 @@ public class CoreUser : MonoBehaviour {
 				int i = 0;
 				foreach (object obj in friends) {
 					Dictionary<string, object> friend = (Dictionary<string, object>)obj;
-					FirebaseSDK.instance.db.Child("Links").Child(friend["id"].ToString()).GetValueAsync().ContinueWith(task => {
+					FirebaseSDK.instance.db.Child("Links").Child(friend["id"].ToString()).GetValueAsync().ContinueWithOnMainThread(task => {
 						i++;
 						if (task == null || task.IsFaulted || task.IsCanceled) {
 							Debug.Log(task == null ? "Task is null" : task.Exception.ToString());
@@ -367,7 +369,7 @@ public class CoreUser : MonoBehaviour {
 			int i = 0;
 			if (friendList.Count > 0) {
 				foreach (UserEntry friend in friendList) {
-					FirebaseSDK.instance.db.Child("Users").Child(friend.auId).GetValueAsync().ContinueWith(task => {
+					FirebaseSDK.instance.db.Child("Users").Child(friend.auId).GetValueAsync().ContinueWithOnMainThread(task => {
 						i++;
 						if (task == null || task.IsFaulted || task.IsCanceled) {
 							Debug.Log(task == null ? "Task is null" : task.Exception.ToString());

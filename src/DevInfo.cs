@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
 using Firebase.InstanceId;
+using Firebase.Extensions;
 using Facebook.Unity;
 using Firebase.Analytics;
 
@@ -47,9 +48,9 @@ public class DevInfo : PopupUI
             switch (child.name)
             {
                 case "Firebase":
-                    // ContinueWith may run the callback off Unity's main thread, and only a
-                    // completed, non-faulted, non-cancelled task writes the token.
-                    FirebaseInstanceId.DefaultInstance.GetTokenAsync().ContinueWith(task =>
+                    // The callback runs on Unity's main thread, and only a completed,
+                    // non-faulted, non-cancelled task writes the token.
+                    FirebaseInstanceId.DefaultInstance.GetTokenAsync().ContinueWithOnMainThread(task =>
                     {
                         if (!task.IsCanceled && !task.IsFaulted && task.IsCompleted)
                         {

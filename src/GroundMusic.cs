@@ -25,7 +25,7 @@ public class GroundMusic : MonoBehaviour
         }
     }
 
-    // The AudioSource way does not play after loading by itself, so both ways wait and then play.
+    // Loaded without playing at once, so that once ready it fades in.
     IEnumerator Play(string path)
     {
         SuperpoweredSDK.instance.LoadMusic(path, false, true);

@@ -72,9 +72,9 @@ public class HomeManager : MonoBehaviour
         // infinite.
         float beatTime = 60f / currentSong.bmp;
 
-        // Waits out the part of the current beat already elapsed since startTime, using the modulo
-        // of the offset by the beat length.
-        yield return new WaitForSeconds((SuperpoweredSDK.instance.GetPosition() - currentSong.startTime) % beatTime);
+        // Waits out the rest of the current beat, the beat length less the modulo of the offset
+        // since startTime by the beat length.
+        yield return new WaitForSeconds(beatTime - (SuperpoweredSDK.instance.GetPosition() - currentSong.startTime) % beatTime);
         // Then waits one more beat minus the remote latency setting and another 0.25 s, so effects
         // fire slightly ahead of the beat.
         yield return new WaitForSeconds(beatTime - RemoteCfg.GetFloat(RemoteCfg.Key.FixLatency) - 0.25f);

@@ -14,7 +14,12 @@ public class LanguageSelection : PopupUI
         string lang = Configuration.GetLanguageID();
         if (string.IsNullOrEmpty(lang))
         {
-            lang = Application.systemLanguage.ToString();
+            // As LocalizationManager picks it: plain Chinese is simplified, and what is not listed is English.
+            lang = Application.systemLanguage == SystemLanguage.Chinese ? SystemLanguage.ChineseSimplified.ToString() : Application.systemLanguage.ToString();
+            if (!LocalizationManager.instance.supportedList.Contains(lang))
+            {
+                lang = "English";
+            }
         }
 
         AnalyticHelper.instance.SetCurrentLocation(LOCATION_NAME.LANGUAGE_SELECTION, true);

@@ -67,6 +67,7 @@ public class LocalizationManager : MonoBehaviour {
 			localizedText = new Dictionary<string, string> ();
 
 			supportedList = new List<string> ();
+			List<int> columns = new List<int> ();
 			int keyID = 0;
 			int langIDX = 0;
 			for (int i = 0; i < arr.GetUpperBound(0); i++) {
@@ -77,6 +78,7 @@ public class LocalizationManager : MonoBehaviour {
 					}
 						
 					supportedList.Add (lang);
+					columns.Add (i);
 				}
 			}
 
@@ -92,11 +94,12 @@ public class LocalizationManager : MonoBehaviour {
 					if (arr [keyID, j] != string.Empty) {
 						// Literal "\n" sequences in cells become real newlines. A duplicate key
 						// makes Add throw.
-						localizedText.Add (arr [keyID, j], arr [langIDX, j].Replace ("\\n", "\n"));
+						localizedText.Add (arr [keyID, j], arr [columns [langIDX], j].Replace ("\\n", "\n"));
 					}
 				}
 			}
 
+			isReady = true;
 			// Listeners are notified whenever parsing succeeds, even if no texts were added.
 			if (OnLanguageChange != null) {
 				OnLanguageChange ();

@@ -40,6 +40,11 @@ public class PopupUI : MonoBehaviour
         }
         else
         {
+            // HidePopup deactivated the window of a popup kept on close.
+            if (window != null)
+            {
+                window.gameObject.SetActive(true);
+            }
             yield return new WaitForSeconds(0.3f);
         }
         yield return null;

@@ -17,7 +17,6 @@ public class SceneFader : MonoBehaviour
     private Color tColor = new Color(0, 0, 0, 0);
     [HideInInspector()]
     public bool isAnimated;
-    float tSpeed;
     private float loadSongTime = 5f;
 
     // remote file
@@ -51,7 +50,6 @@ public class SceneFader : MonoBehaviour
     void Start()
     {
         SceneManager.sceneLoaded += OnSceneLoaded;
-        tSpeed = Time.deltaTime * 3;
     }
 
     public void ShowOverlay(bool fade = false, bool showText = true)
@@ -113,7 +111,7 @@ public class SceneFader : MonoBehaviour
         float t = 1;
         while (t > 0)
         {
-            t -= tSpeed;
+            t -= Time.deltaTime * 3;
             float a = curve.Evaluate(t);
             tColor.a = a;
             img.color = tColor;
@@ -141,7 +139,7 @@ public class SceneFader : MonoBehaviour
         {
             if (!RemoteFilesData.instance.songList.ContainsKey(song))
             {
-                DownloadFailed(scene);
+                DownloadFailed(scene, song);
                 yield break;
             }
 
@@ -153,7 +151,7 @@ public class SceneFader : MonoBehaviour
             img.canvasRenderer.SetAlpha(1);
             while (t < 1)
             {
-                t += tSpeed;
+                t += Time.deltaTime * 3;
                 tColor.a = curve.Evaluate(t);
                 img.color = tColor;
                 yield return null;
@@ -181,8 +179,12 @@ public class SceneFader : MonoBehaviour
         else
         {
 
-            async = SceneManager.LoadSceneAsync(scene);
-            async.allowSceneActivation = false;
+            // A song may still fail to load, so its scene load starts once it is ready.
+            if (song == null)
+            {
+                async = SceneManager.LoadSceneAsync(scene);
+                async.allowSceneActivation = false;
+            }
             this.text.transform.gameObject.SetActive(true);
         }
 
@@ -203,7 +205,7 @@ public class SceneFader : MonoBehaviour
                         // if the file is complete but install onece fail, pass
                         if (RemoteFilesData.instance.currentFileStatus != FILE_DATA_STATUS.NEED_UPDATE)
                         {
-                            DownloadFailed(scene);
+                            DownloadFailed(scene, song);
                             yield break;
                         }
                         else
@@ -225,7 +227,7 @@ public class SceneFader : MonoBehaviour
                 {
                     if (Time.time - startLoadTime > loadSongTime)
                     {
-                        DownloadFailed(scene);
+                        DownloadFailed(scene, song);
                         yield break;
                     }
                     yield return null;
@@ -252,7 +254,7 @@ public class SceneFader : MonoBehaviour
                     {
                         RemoteFilesData.DeleteLocalFile(song);
                     }
-                    DownloadFailed(scene);
+                    DownloadFailed(scene, song);
                     yield break;
                 }
                 yield return null;
@@ -262,10 +264,7 @@ public class SceneFader : MonoBehaviour
             // load note now
             CoreData.SetCurrentSong(song);
             RemoteFilesData.instance.LoadCurrentNoteData();
-            if (newData)
-            {
-                async = SceneManager.LoadSceneAsync(scene);
-            }
+            async = SceneManager.LoadSceneAsync(scene);
         }
 
         if (song != null)
@@ -275,17 +274,17 @@ public class SceneFader : MonoBehaviour
         async.allowSceneActivation = true;
     }
 
-    void DownloadFailed(string scene)
+    void DownloadFailed(string scene, string song)
     {
         canvas.SetActive(false);
 
-        if (!RemoteFilesData.instance.IsLocalSong(CoreData.instance.GetCurrentSong().path))
+        if (!RemoteFilesData.instance.IsLocalSong(song))
         {
             Util.ShowMessage(LocalizationManager.instance.GetLocalizedValue("DOWNLOAD_FAILED"), 1);
         }
         else
         {
-            Util.ShowMessage(LocalizationManager.instance.GetLocalizedValue("CANT_LOAD_SONG") + ": " + CoreData.instance.GetCurrentSong().path, 1);
+            Util.ShowMessage(LocalizationManager.instance.GetLocalizedValue("CANT_LOAD_SONG") + ": " + song, 1);
         }
         isAnimated = false;
     }

@@ -401,6 +401,8 @@ public class SongList : MonoBehaviour
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
         jo.Call("Debug");
+        jo.Dispose();
+        jc.Dispose();
     }
 
     public void PrepareShowFileSelector(float waitTime = 0f)

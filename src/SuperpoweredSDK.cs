@@ -86,7 +86,7 @@ public class SuperpoweredSDK : MonoBehaviour
         else
         {
             audioSource.loop = isLoop;
-            StartCoroutine(AudioClipLoadMusic(path));
+            StartCoroutine(AudioClipLoadMusic(path, isPlayAfterLoad));
         }
     }
 
@@ -278,7 +278,8 @@ public class SuperpoweredSDK : MonoBehaviour
             //分析audio中播放文件是否播放完
             return musicPlay.CallStatic<int>("onSuperpoweredLoadMusicResult") == 2;
         }
-        return isReady;
+        // A clip that has played to its end stops and goes back to 0.
+        return isReady && !audioSource.isPlaying && audioSource.time == 0f;
     }
 
     public void SmoothPause(float sec, bool resetPosition = true)
@@ -329,7 +330,7 @@ public class SuperpoweredSDK : MonoBehaviour
         }
     }
 
-    System.Collections.IEnumerator AudioClipLoadMusic(string path)
+    System.Collections.IEnumerator AudioClipLoadMusic(string path, bool isPlayAfterLoad)
     {
         path = "file://" + path;
         WWW www = new WWW(path);
@@ -344,6 +345,10 @@ public class SuperpoweredSDK : MonoBehaviour
                 //load successfully
                 audioSource.clip = currentItem;
                 isReady = true;
+                if (isPlayAfterLoad)
+                {
+                    audioSource.Play();
+                }
             }
             else
             {
@@ -355,6 +360,7 @@ public class SuperpoweredSDK : MonoBehaviour
         {
             isReady = false;
         }
+        www.Dispose();
     }
 
     System.Collections.IEnumerator _SmoothPause(float timer, bool resetPosition = true)
@@ -375,7 +381,7 @@ public class SuperpoweredSDK : MonoBehaviour
         SetVolume(destination);
         if (resetPosition)
         {
-            instance.SetPosition(0, false);
+            instance.SetPosition(0, true);
         }
     }
 

@@ -174,6 +174,9 @@ public class TopBar : MonoBehaviour
         yield return new WaitForSeconds(0.4f);
 
         diamondPlusText.transform.gameObject.SetActive(false);
+        // A count still running is netted with this change, so the label ends on the balance.
+        amount += updateSign * updateAmount;
+        updateAmount = 0;
         if (amount < 0)
         {
             updateSign = -1;

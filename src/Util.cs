@@ -132,13 +132,13 @@ public class Util : MonoBehaviour
 		float dx = (-1 + sourceTex.width / 2);
 		Color[] clrs = sourceTex.GetPixels(0,0,sourceTex.width, sourceTex.height);
 
-		Texture2D result = new Texture2D(height, width);
+		Texture2D result = new Texture2D(width, height);
 
 		for (int i = 0; i < height * width; i++) {
 			int wPos = Mathf.FloorToInt(i / width);
 			int hPos = Mathf.FloorToInt(i - (wPos * width));
 			
-			if(r * r >= (((hPos - dy) * (hPos - dy)) + ((wPos - dx) * (wPos - dx))))
+			if(r * r >= (((hPos - dx) * (hPos - dx)) + ((wPos - dy) * (wPos - dy))))
 			{
 				result.SetPixel(hPos, wPos, clrs[i]);
 			}

@@ -4,8 +4,8 @@ using Firebase.Analytics;
 using UnityEngine;
 using Xunit;
 
-// Job 17: analytics (AnalyticHelper, UserProperties): sessions, pause time, locations and popups, button
-// clicks queued under their location and sent to Firebase Analytics in batches, saved counters.
+// Job 17: analytics (AnalyticHelper, UserProperties): sessions, pause time, locations and popups, events
+// queued (button clicks under their location) and sent to Firebase Analytics in batches, saved counters.
 public class AnalyticsTests
 {
     static void Tap(GameObject button)
@@ -25,21 +25,24 @@ public class AnalyticsTests
         // A popup is the location while open; its click is queued under it.
         Tap(TopBar.instance.diamondContainer);
         Assert.Equal("SHOP", a.GetCurrentLocation());
-        Assert.Equal("SHOP", AnalyticHelper.queueData.Single().Key);
+        Assert.Equal(new[] { "screen_view", "screen_view", "iap_show", "SHOP" }, AnalyticHelper.queueData.Select(e => e.Key));
         Tap(Shop.instance.transform.Find("Window/Package0").gameObject);
         Host.Run(() => Shop.instance.Close());
         Assert.Equal("HOME", a.GetCurrentLocation());
 
-        // The 21st queued click sends them all.
-        for (int i = 0; i < 20; i++)
+        // The 21st queued event sends them all; a tap queues its click and the new screen.
+        for (int i = 0; i < 8; i++)
         {
             Assert.Empty(FirebaseAnalytics.Logged);
             Tap(GameObject.Find("SettingsButton"));
         }
-        Assert.Empty(AnalyticHelper.queueData);
-        Assert.Equal(new[] { "SHOP", "HOME", "SETTINGS" }, FirebaseAnalytics.Logged.Select(e => e.Key).Distinct());
+        Assert.Equal("screen_view", AnalyticHelper.queueData.Single().Key);
+        Assert.Equal(new[] { "screen_view", "iap_show", "SHOP", "videoads_finish", "currency_income", "HOME", "SETTINGS" }, FirebaseAnalytics.Logged.Select(e => e.Key).Distinct());
         Assert.Equal(21, FirebaseAnalytics.Logged.Count);
-        Assert.Equal(new object[] { "SHOP", "Button_Shop" }, FirebaseAnalytics.Logged[0].Value.Select(p => p.Value));
+        Assert.Equal(new object[] { "SHOP", "Button_Shop" }, FirebaseAnalytics.Logged[3].Value.Select(p => p.Value));
+        // A song's start with no challenge is queued too.
+        Host.Run(() => AnalyticHelper.Song(SONG_STATUS.song_start, RemoteFilesData.instance.songList["song1.mp3"]));
+        Assert.Equal("song_start", AnalyticHelper.queueData.Last().Key);
 
         // A pause adds the active seconds to the session time and saves the counters (the shop's free video
         // was watched); a short break keeps the session, 30 minutes away start a new one.

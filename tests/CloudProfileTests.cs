@@ -106,10 +106,10 @@ public class CloudProfileTests
         Assert.Equal(200, CoreData.GetBestScore());
         Assert.Single((Dictionary<string, object>)Db("LeaderBoards/Total"));
 
-        // The next sign-in checks no cloud profile and gives no diamonds.
+        // The next sign-in checks the cloud again: no profile there, so the first-login diamonds come.
         Login();
         string au = CoreUser.instance.user.auId;
-        Assert.Contains("TopBar/Diamonds/Text: 15", Scenes.Screen());
+        Assert.Contains("TopBar/Diamonds/Text: 35", Scenes.Screen());
         Assert.Equal(200L, Db("LeaderBoards/Total/" + au));
 
         Root.UpdateChildrenAsync(new Dictionary<string, object> { ["LeaderBoards/Total/au2"] = 50, ["LeaderBoards/Total/au3"] = 900 });

@@ -69,6 +69,11 @@ public class DownloadTests
         Assert.Contains(message, Scenes.Screen());
         Assert.False(File.Exists(Path.Combine(data, "song1.mp3")));
         Assert.NotNull(HomeManager.instance);
+        // No scene load was left waiting: with the music back, the next play opens the game.
+        foreach (string file in new[] { "song1.mp3", "song1.bin" })
+            File.Copy(Path.Combine(System.AppContext.BaseDirectory, "content", file), Path.Combine(data, file), true);
+        Host.Run(() => HomeManager.instance.Play());
+        Assert.True(Host.RunUntil(() => InGame("song1.mp3")));
 
         // The overlay, with and without its text.
         Host.Run(() => SceneFader.instance.ShowOverlay(true));

@@ -47,6 +47,18 @@ public class HomeTests
             at[i] = Time.time;
         }
         Assert.Equal(0.5f, at[1] - at[0], 3);
+
+        // Home opened while the song's first beat (at 0.1 s) is still ahead: the pulse still comes
+        // 0.25 s before a beat.
+        RemoteFilesData.instance.songList["song1.mp3"].startTime = 0.1f;
+        Host.Run(home.Play);
+        Assert.True(Host.RunUntil(() => GameController.c != null && !SceneFader.instance.canvas.activeSelf));
+        Host.Run(() => GameController.c.OffGame());
+        Assert.True(Host.RunUntil(Scenes.HomeShown));
+        effect = HomeManager.instance.effectParticles[0];
+        effect.Stop();
+        Assert.True(Host.RunUntil(() => effect.isPlaying, 100));
+        Assert.InRange(SuperpoweredSDK.instance.GetPosition() % 0.5f, 0.33f, 0.37f);
         Assert.Empty(Host.Errors);
     }
 
@@ -76,6 +88,13 @@ public class HomeTests
         GameFixture.StartHome();
         Counts(-10, "-10", 10, 5);
         Counts(995, "+995", 81, 1000);
+
+        // A spend while a gain still counts up: the label ends on the balance.
+        Host.Run(() => TopBar.instance.UpdateDiamond(100));
+        Host.RunSeconds(0.5f);
+        Host.Run(() => TopBar.instance.UpdateDiamond(-50));
+        Host.RunSeconds(2);
+        Assert.True(Shows("TopBar/Diamonds/Text: 1050"));
         Assert.Empty(Host.Errors);
     }
 

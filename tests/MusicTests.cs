@@ -30,6 +30,16 @@ public class MusicTests
             Host.RunFrames(6);
             Assert.False(sdk.IsPlaying());
             Assert.Equal(0f, sdk.GetVolume());
+            // The default pause goes back to the start and stays paused.
+            Host.Run(() => sdk.SmoothPause(0f));
+            Host.RunFrames(2);
+            Assert.False(sdk.IsPlaying());
+            Assert.Equal(0f, sdk.GetPosition());
+            // Loaded to play at once, it plays and is not finished.
+            Host.Run(() => sdk.LoadMusic(song, true));
+            Assert.True(Host.RunUntil(sdk.IsPlaying, 5));
+            Assert.False(sdk.IsFinished());
+            Host.Run(sdk.PauseMusic);
         }
 
         // BPM text "bpm|first beat ms"; none or bad gives 120 from 0.

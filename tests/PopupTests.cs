@@ -35,6 +35,16 @@ public class PopupTests
         Host.RunFrames(1);
         Assert.Null(View("Tips"));
 
+        // A popup kept on close shows its window again when shown again.
+        var kept = new GameObject("Kept");
+        new GameObject("Window").transform.SetParent(kept.transform, false);
+        PopupUI popup = kept.AddComponent<PopupUI>();
+        Host.Run(popup.Close);
+        Host.RunSeconds(1);
+        Assert.False(kept.activeSelf);
+        Host.Run(() => kept.SetActive(true));
+        Assert.True(kept.transform.Find("Window").gameObject.activeSelf);
+
         // In the game: 2 shows the game over screen, 1 goes back Home.
         Send("Play");
         Assert.True(Host.RunUntil(() => UIController.ui != null && !SceneFader.instance.canvas.activeSelf));

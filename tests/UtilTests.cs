@@ -55,6 +55,14 @@ public class UtilTests
         Color[] round = Util.RoundTexture(tex).GetPixels(0, 0, 8, 8);
         foreach (int i in new[] { 0, 7, 56, 63 }) Assert.Equal(Color.clear, round[i]);
         Assert.Equal(Color.white, round[3 * 8 + 3]);
+        // A wide texture keeps its size, and its circle stands at its centre (5, 3).
+        var wide = new Texture2D(12, 8);
+        for (int i = 0; i < 96; i++) wide.SetPixel(i % 12, i / 12, Color.white);
+        Texture2D oval = Util.RoundTexture(wide);
+        Assert.Equal((12, 8), (oval.width, oval.height));
+        round = oval.GetPixels(0, 0, 12, 8);
+        Assert.Equal(Color.white, round[5]);
+        Assert.Equal(Color.clear, round[3 * 12 + 1]);
 
         string dir = Directory.CreateTempSubdirectory().FullName;
         Assert.Equal(Path.GetDirectoryName(dir), Util.GetParentFolder(dir));

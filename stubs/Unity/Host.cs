@@ -32,6 +32,7 @@ namespace UnityEngine
         static bool draining;
 
         public static bool QuitRequested { get; internal set; }
+        internal static TaskScheduler MainThread { get { return scheduler; } }
         // What the scripts logged with Debug.LogError and the exceptions they threw (Unity logs and goes on).
         public static List<string> Errors = new List<string>();
 
