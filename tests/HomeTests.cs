@@ -91,7 +91,7 @@ public class HomeTests
 
         // A spend while a gain still counts up: the label ends on the balance.
         Host.Run(() => TopBar.instance.UpdateDiamond(100));
-        Host.RunSeconds(0.5f);
+        Host.RunSeconds(0.1f);
         Host.Run(() => TopBar.instance.UpdateDiamond(-50));
         Host.RunSeconds(2);
         Assert.True(Shows("TopBar/Diamonds/Text: 1050"));
