@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Firebase;
 using Firebase.Auth;
 using Firebase.Database;
+using Firebase.Extensions;
 using Firebase.Messaging;
 
 public partial class FirebaseSDK : MonoBehaviour
@@ -50,8 +51,8 @@ public partial class FirebaseSDK : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // The continuation may run off the main thread, so the code it calls runs there too.
-        FirebaseApp.CheckDependenciesAsync().ContinueWith(task =>
+        // The continuation and the code it calls run on the main thread.
+        FirebaseApp.CheckDependenciesAsync().ContinueWithOnMainThread(task =>
         {
             var dependencyStatus = FirebaseApp.CheckDependencies();
 
@@ -128,8 +129,8 @@ public partial class FirebaseSDK : MonoBehaviour
             }
         }
 
-        // onResult gets the task as it is, faulted or not, likely off the main thread.
-        query.GetValueAsync().ContinueWith(task =>
+        // onResult gets the task as it is, faulted or not, on the main thread.
+        query.GetValueAsync().ContinueWithOnMainThread(task =>
         {
             onResult(task);
         });
