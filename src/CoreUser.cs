@@ -308,8 +308,9 @@ public class CoreUser : MonoBehaviour {
 				}
 			}
 		}
-		// Total is the sum of the best scores of open songs that have a score above 0.
-		this.user.scores["Total"] = total;
+		// Total is the sum of the best scores of open songs that have a score above 0; in level
+		// mode every song gives the one shared best, which is the Total itself.
+		this.user.scores["Total"] = RemoteCfg.GetBool(RemoteCfg.Key.Level_Enable) ? CoreData.GetBestScore() : total;
 		this.user.SaveProfiles();
 	}
 	

@@ -301,8 +301,9 @@ public class UserEntry
                 gameData["beststars" + item.path] = PlayerPrefs.GetInt("beststars" + item.path);
 
                 // The unlock state of a song is kept only when that song has no score; a scored
-                // song is unlocked from its score on restore.
-                if (!scores.ContainsKey(Util.SongToBoardId(item.path)))
+                // song is unlocked from its score on restore. In level mode the only score is
+                // Total, so every song's unlock state is kept.
+                if (!scores.ContainsKey(Util.SongToBoardId(item.path)) || RemoteCfg.GetBool(RemoteCfg.Key.Level_Enable))
                 {
                     gameData[item.path] = PlayerPrefs.GetString(item.path);
                 }
@@ -335,7 +336,7 @@ public class UserEntry
 
                 if (obj != null)
                 {
-                    PlayerPrefs.SetInt("opened_song_total", 0);
+                    PlayerPrefs.SetInt("SongUnlockCount", 0);
 
                     // Level only ever rises on restore; a lower remote level leaves the local one
                     // untouched.

@@ -31,7 +31,7 @@ public class CloudProfileTests
     {
         GameFixture.StartHome();
         AddFriend();
-        Host.Run(() => CoreData.SetBestScore(120, "song1.mp3"));
+        Host.Run(() => { CoreData.SetBestScore(120, "song1.mp3"); CoreData.SetOpenSong("song3.mp3"); });
         Login();
         UserEntry me = CoreUser.instance.user;
         Assert.Contains("TopBar/Diamonds/Text: 35", Scenes.Screen());
@@ -83,6 +83,8 @@ public class CloudProfileTests
         Assert.Equal(4, CoreData.GetGameLevel());
         Assert.True(CoreData.IsOpenBall(3));
         Assert.Equal(SONGTYPE.OPEN, CoreData.GetSongType("song2.mp3", "LOCK"));
+        Assert.Equal(SONGTYPE.OPEN, CoreData.GetSongType("song3.mp3", "LOCK"));
+        Assert.Equal(3, CoreData.SongUnlockCount());
         Assert.Equal(AchievementStatus.RECEIVED, CoreData.instance.achievementList.First(a => a.type == AchievementType.UNLOCK_BALL_5).status);
         // The level only rises.
         Host.Run(() => { CoreData.SetGameLevel(9); CoreUser.instance.user.RestoreGameData(); });
