@@ -211,7 +211,9 @@ public class AnalyticHelper : MonoBehaviour {
 		}
 			
 		LogEvent ("videoads_"+ci.ToString(), data);
-		AppsFlyerInit.TrackAd (ci == Click_Show.show ? AppsFlyerInit.KEY.ad_reward : AppsFlyerInit.KEY.ad_reward_end);
+		if (ci != Click_Show.click) {
+			AppsFlyerInit.TrackAd (ci == Click_Show.show ? AppsFlyerInit.KEY.ad_reward : AppsFlyerInit.KEY.ad_reward_end);
+		}
 	}
 
 	public static void fullads(Click_Show ci)
@@ -232,7 +234,9 @@ public class AnalyticHelper : MonoBehaviour {
 			break;
 		}
 		LogEvent ("fullads_"+ci.ToString(), data);
-		AppsFlyerInit.TrackAd (ci == Click_Show.show ? AppsFlyerInit.KEY.ad_ins : AppsFlyerInit.KEY.ad_ins_end);
+		if (ci != Click_Show.click) {
+			AppsFlyerInit.TrackAd (ci == Click_Show.show ? AppsFlyerInit.KEY.ad_ins : AppsFlyerInit.KEY.ad_ins_end);
+		}
 	}
 
 	public static void bannerads(Click_Show ci)

@@ -39,6 +39,7 @@ public class CoreUser : MonoBehaviour {
           .Child("Users").GetValueAsync().ContinueWithOnMainThread(task => {
               if (task.IsFaulted)
               {
+                  Debug.Log(task.Exception.ToString());
               }
               else if (task.IsCompleted)
               {
@@ -74,7 +75,7 @@ public class CoreUser : MonoBehaviour {
             DataSnapshot s1 = record.Child("score");
             if (s1.Value != null)
             {
-                scores += s1;
+                scores += s1.Value;
             }
             else
             {
@@ -84,7 +85,7 @@ public class CoreUser : MonoBehaviour {
             DataSnapshot s2 = record.Child("speed");
             if (s2.Value != null)
             {
-                scores += "," + s2;
+                scores += "," + s2.Value;
             }
             else
             {
@@ -100,7 +101,7 @@ public class CoreUser : MonoBehaviour {
                     DataSnapshot s = record.Child(item.path);
                     if (s.Value != null)
                     {
-                        scores += "," + s;
+                        scores += "," + s.Value;
                     }
                     else
                     {
@@ -229,7 +230,7 @@ public class CoreUser : MonoBehaviour {
                         this.user = null;
                         PlayerPrefs.SetInt("bonus_fb_login", 0);
                         Util.ShowMessage("Can't load the user. Please restart the game!", 0);
-                        Debug.Log(task == null ? "Task is null" : task.Exception.ToString());
+                        Debug.Log(task == null ? "Task is null" : task.IsCanceled ? "Task is canceled" : task.Exception.ToString());
                     }
                     else if (task.IsCompleted)
                     {
@@ -338,7 +339,7 @@ public class CoreUser : MonoBehaviour {
 					FirebaseSDK.instance.db.Child("Links").Child(friend["id"].ToString()).GetValueAsync().ContinueWithOnMainThread(task => {
 						i++;
 						if (task == null || task.IsFaulted || task.IsCanceled) {
-							Debug.Log(task == null ? "Task is null" : task.Exception.ToString());
+							Debug.Log(task == null ? "Task is null" : task.IsCanceled ? "Task is canceled" : task.Exception.ToString());
 						}
 						else if (task.IsCompleted) {
 							DataSnapshot data = task.Result;
@@ -373,7 +374,7 @@ public class CoreUser : MonoBehaviour {
 					FirebaseSDK.instance.db.Child("Users").Child(friend.auId).GetValueAsync().ContinueWithOnMainThread(task => {
 						i++;
 						if (task == null || task.IsFaulted || task.IsCanceled) {
-							Debug.Log(task == null ? "Task is null" : task.Exception.ToString());
+							Debug.Log(task == null ? "Task is null" : task.IsCanceled ? "Task is canceled" : task.Exception.ToString());
 						}
 						else if (task.IsCompleted) {
 							DataSnapshot data = task.Result;
