@@ -272,9 +272,9 @@ public class AnalyticHelper : MonoBehaviour {
 			// a Facebook event.
 			data["value"] = 999;
 			LogEvent ("level_up", data);
-			Dictionary<string, object> froyo = new Dictionary<string, object>();
-			froyo["fb_level"] = 999;
-			Facebook.Unity.FB.LogAppEvent ("fb_mobile_level_achieved", 0, froyo);
+			Dictionary<string, object> parameters = new Dictionary<string, object>();
+			parameters["fb_level"] = 999;
+			Facebook.Unity.FB.LogAppEvent ("fb_mobile_level_achieved", 0, parameters);
 		}
 	}
     public static void FireString(string data)

@@ -36,11 +36,11 @@ public class BallList : MonoBehaviour
     {
         // Runs every frame and scans every Text under this object, replacing any text containing
         // "BALLS".
-        SetText2();
+        SetChineseTexts();
       
     }
 
-    private void SetText2()
+    private void SetChineseTexts()
     {
         var texts = GetComponentsInChildren<Text>();
         for(int i = 0; i < texts.Length; i++)

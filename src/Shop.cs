@@ -47,10 +47,10 @@ public class Shop : PopupUI {
 
 private void Update()
     {
-        SetText1();
+        SetChineseTexts();
     }
 
-    private void SetText1()
+    private void SetChineseTexts()
     {
         Text[] texts = GetComponentsInChildren<Text>();
         for (int i = 0; i < texts.Length; i++)

@@ -107,7 +107,7 @@ public class SongList : MonoBehaviour
 
         // Must run before the local songs are placed, because it moves positionY past the upload
         // row.
-        ShowUploadButton2();
+        ShowUploadButton();
         foreach (Item item in localsongs.Values)
         {
             SONGTYPE type = CoreData.GetSongType(item.path, item.type);
@@ -216,7 +216,7 @@ public class SongList : MonoBehaviour
     /// freeAdding. Button2 is the video unlock while the count is below freeAdding plus the video
     /// allowance, or when diamonds are short. Button3 is the diamond purchase.
     /// </summary>
-    private void ShowUploadButton2()
+    private void ShowUploadButton()
     {
         if (facebookButton.activeSelf)
         {

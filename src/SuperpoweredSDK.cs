@@ -365,7 +365,7 @@ public class SuperpoweredSDK : MonoBehaviour
 
     System.Collections.IEnumerator _SmoothPause(float timer, bool resetPosition = true)
     {
-        float orignial = GetVolume();
+        float original = GetVolume();
         float destination = 0f;
         if (timer > 0f)
         {
@@ -373,7 +373,7 @@ public class SuperpoweredSDK : MonoBehaviour
             while (t < 1f)
             {
                 t += Time.unscaledDeltaTime / timer;
-                SetVolume(Mathf.Lerp(orignial, destination, t));
+                SetVolume(Mathf.Lerp(original, destination, t));
                 yield return null;
             }
         }
@@ -394,14 +394,14 @@ public class SuperpoweredSDK : MonoBehaviour
             yield break;
         }
 
-        float orignial = 0;
+        float original = 0;
         if (timer > 0f && destination > 0f)
         {
             float t = 0;
             while (t < 1f)
             {
                 t += Time.unscaledDeltaTime / timer;
-                SetVolume(Mathf.Lerp(orignial, destination, t));
+                SetVolume(Mathf.Lerp(original, destination, t));
                 yield return null;
             }
         }

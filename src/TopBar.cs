@@ -20,7 +20,7 @@ public class TopBar : MonoBehaviour
 
     int updateSign = 1;
     Dictionary<int, int> scorePoints = new Dictionary<int, int>();
-    string[] plushScoreName = { "PlusScore", "PlusScoreBig", "PlusScoreFly" };
+    string[] plusScoreName = { "PlusScore", "PlusScoreBig", "PlusScoreFly" };
     int maxScore = 0;
 
     public Sprite[] emoList;
@@ -270,11 +270,11 @@ public class TopBar : MonoBehaviour
 
                 requireScore += stepScore;
 
-                scorePlusAnim.Play(plushScoreName[1]);
+                scorePlusAnim.Play(plusScoreName[1]);
             }
             else
             {
-                scorePlusAnim.Play(plushScoreName[0]);
+                scorePlusAnim.Play(plusScoreName[0]);
             }
         }
     }
