@@ -76,10 +76,9 @@ public class ContinueUI : MonoBehaviour
     {
         AdsManager.instance.ShowRewardAds(VIDEOREWARD.CONTINUE, null);
         
-        FIRE_EVENT Continue_watch = FIRE_EVENT.Continue_watch;
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add ("Type", "Video");
-        AnalyticHelper.FireEvent (Continue_watch, parameters);
+        AnalyticHelper.FireEvent (FIRE_EVENT.Continue_watch, parameters);
         
         // Stopping the countdown keeps it from cancelling the run while the video plays.
         if(ie != null) StopCoroutine(ie);

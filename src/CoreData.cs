@@ -230,8 +230,7 @@ public class CoreData : MonoBehaviour
 	/// </summary>
 	public static int GetSelectedTheme(string songID)
 	{
-		int SelectedTheme = RemoteCfg.GetInt (RemoteCfg.Key.Force_Theme) > 0 ? RemoteCfg.GetInt (RemoteCfg.Key.Force_Theme) : RemoteFilesData.instance.songList[songID].theme;
-		return SelectedTheme;
+		return RemoteCfg.GetInt (RemoteCfg.Key.Force_Theme) > 0 ? RemoteCfg.GetInt (RemoteCfg.Key.Force_Theme) : RemoteFilesData.instance.songList[songID].theme;
 	}
 
 	//SONG

@@ -153,8 +153,7 @@ public class CoreUser : MonoBehaviour {
 
         Debug.Log("FacebookLoginHandleResult");
         if (FB.IsLoggedIn) {            
-            AccessToken aToken = AccessToken.CurrentAccessToken;
-			FacebookLoginFireBase(aToken.TokenString);
+			FacebookLoginFireBase(AccessToken.CurrentAccessToken.TokenString);
 		}
 		else {
 			Debug.Log(result.RawResult);

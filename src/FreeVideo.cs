@@ -91,7 +91,7 @@ public class FreeVideo : PopupUI
 
     void AddButton(FREEVIDEO_TYPE type, Sprite bg, string idString, int idInt)
     {
-        GameObject item = Instantiate(button) as GameObject;
+        GameObject item = Instantiate(button);
         item.SetActive(true);
         item.GetComponent<FreeVideoItem>().SetValues(type, bg, idString, idInt, buttonList.Count);
         item.transform.SetParent(button.transform.parent, false);

@@ -183,7 +183,7 @@ public class LevelUI : MonoBehaviour, GameSubscriber
     {
         if (Spawner.s.spawnCount > 0 && Spawner.s.endGameTrigger > 0 && !GameController.c.isSwitchingLevel)
         {
-            this.destinationProgress = (float)Ball.b.hitCount / (float)Spawner.s.endGameTrigger;
+            this.destinationProgress = (float)Ball.b.hitCount / Spawner.s.endGameTrigger;
         }
         else
         {

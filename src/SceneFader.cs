@@ -112,8 +112,7 @@ public class SceneFader : MonoBehaviour
         while (t > 0)
         {
             t -= Time.deltaTime * 3;
-            float a = curve.Evaluate(t);
-            tColor.a = a;
+            tColor.a = curve.Evaluate(t);
             img.color = tColor;
             yield return null;
         }

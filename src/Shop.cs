@@ -22,13 +22,13 @@ public class Shop : PopupUI {
 
         originalPrice = new string[5];
         for (int i = 1; i <= 5; ++i) {
-            Text title = transform.Find("Window/Package" + i.ToString() + "/Icon").GetChild(0).GetComponent<Text>();
-            originalPrice[i - 1] = title.text;
+            Text price = transform.Find("Window/Package" + i.ToString() + "/Icon").GetChild(0).GetComponent<Text>();
+            originalPrice[i - 1] = price.text;
 
             Product product = InAppPurchaser.instance.GetProduct(i);
             if (product != null) {
                 // set price
-                title.text = product.metadata.localizedPriceString;
+                price.text = product.metadata.localizedPriceString;
                 // set name
                 string name = Regex.Replace(product.metadata.localizedTitle, @"\((.*)\)", string.Empty);
                 transform.Find("Window/Package" + i.ToString() + "/Title").GetComponent<Text>().text = name;

@@ -145,7 +145,7 @@ public class SongList : MonoBehaviour
                 if (items[item.path].GetComponent<SongItem>().type == type)
                 {
                     //Type the same, reuse it
-                    go = (items[item.path]);
+                    go = items[item.path];
                 }
                 else
                 {

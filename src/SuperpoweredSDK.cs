@@ -20,7 +20,7 @@ public class SuperpoweredSDK : MonoBehaviour
     bool isReady = false;
 
     Coroutine coroutine = null;
-    private float currVolume = 1.0f;
+    private float currVolume = VOLUME;
 
     public bool isPlayingWhenPause;
 
@@ -108,8 +108,7 @@ public class SuperpoweredSDK : MonoBehaviour
 
     public float[] GetBPM(string path)
     {
-        string bpm=null;
-        bpm = musicPlay.CallStatic<string>("onSuperpoweredGetBPM", path);
+        string bpm = musicPlay.CallStatic<string>("onSuperpoweredGetBPM", path);
         return ParseBPM(bpm);
     }
 
@@ -410,15 +409,13 @@ public class SuperpoweredSDK : MonoBehaviour
 
     public static string GetStreamingPath()
     {
-        string relPath = Application.streamingAssetsPath + "/";
-        relPath = "jar:file://" + Application.dataPath + "!/assets/";
+        string relPath = "jar:file://" + Application.dataPath + "!/assets/";
         return relPath;
     }
 
     public static string GetPersistentPath()
     {
         string relPath = Application.persistentDataPath + "/";
-        relPath = Application.persistentDataPath + "/";
         return relPath;
     }
 }

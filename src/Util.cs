@@ -113,11 +113,8 @@ public class Util : MonoBehaviour
 	
 	public static string GetAppUrl()
 	{
-		string url = string.Empty;
-
 		string urlFormat = "http://play.google.com/store/apps/details?id={0}";
-		url = urlFormat.Replace("{0}", Application.identifier);
-		return url;
+		return urlFormat.Replace("{0}", Application.identifier);
 	}
 	
 	
