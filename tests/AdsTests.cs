@@ -2,7 +2,7 @@ using Android;
 using UnityEngine;
 using Xunit;
 
-// Job 10: rewarded videos end, when the ad calls back GiveReward a frame later, in their reward; a
+// Rewarded videos end, when the ad calls back GiveReward a frame later, in their reward; a
 // skipped video; the banner status; the interstitial back home after a play.
 public class AdsTests
 {

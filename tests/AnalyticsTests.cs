@@ -4,7 +4,7 @@ using Firebase.Analytics;
 using UnityEngine;
 using Xunit;
 
-// Job 17: analytics (AnalyticHelper, UserProperties): sessions, pause time, locations and popups, events
+// Analytics (AnalyticHelper, UserProperties): sessions, pause time, locations and popups, events
 // queued (button clicks under their location) and sent to Firebase Analytics in batches, saved counters.
 public class AnalyticsTests
 {

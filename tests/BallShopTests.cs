@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 4: the ball shop shows each ball as saved; selecting, buying and the video unlock.
+// The ball shop shows each ball as saved; selecting, buying and the video unlock.
 public class BallShopTests
 {
     static bool On(int ball, string child) { return BallList.instance.balls[ball].transform.Find(child).gameObject.activeSelf; }

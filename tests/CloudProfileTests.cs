@@ -5,7 +5,7 @@ using Firebase.Database;
 using UnityEngine;
 using Xunit;
 
-// Job 16: Facebook login and the cloud profile (CoreUser, UserEntry, FirebaseSDK, LeaderBoardUI).
+// Facebook login and the cloud profile (CoreUser, UserEntry, FirebaseSDK, LeaderBoardUI).
 public class CloudProfileTests
 {
     static DatabaseReference Root => FirebaseDatabase.DefaultInstance.RootReference;

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 18: going to play a song downloads it with progress when it is not on the device, loads its
+// Going to play a song downloads it with progress when it is not on the device, loads its
 // music and notes and opens the theme scene; errors end in the code's message back Home.
 public class DownloadTests
 {

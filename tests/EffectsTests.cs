@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 21: the effects (hit shadow scale, background line, boost gem) run over game time.
+// The effects (hit shadow scale, background line, boost gem) run over game time.
 public class EffectsTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 11: the free gifts: one video offer a gift; the ad's end gives it and completes its button.
+// The free gifts: one video offer a gift; the ad's end gives it and completes its button.
 public class FreeGiftTests
 {
     static Button[] Offers() { return FreeVideo.instance.container.GetComponentsInChildren<Button>(); }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 12: continue after losing (ContinueUI). Job 13: the game HUD (GameController, LevelUI, TopBar).
+// Continue after losing (ContinueUI), and the game HUD (GameController, LevelUI, TopBar).
 public class GameTests
 {
     // Plays the current song (again), or taps a button of the game scene, and waits for the play prepared.

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 3, 14 and 15: the home screen and its tabs, the diamonds counter, the developer panel.
+// The home screen and its tabs, the diamonds counter, the developer panel.
 public class HomeTests
 {
     static bool Shows(string line) { return Scenes.Screen().Contains(line); }

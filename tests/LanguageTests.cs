@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 8: the language choice switches the dictionary, and the listeners and LocalizedText refresh.
+// The language choice switches the dictionary, and the listeners and LocalizedText refresh.
 public class LanguageTests
 {
     const string Settings = "HomeManager/SettingList/Scroll View/Viewport/Content/", Items = "TopBar/OverlayCanvas/LanguageSelection(Clone)/Window/List/";

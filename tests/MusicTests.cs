@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 19: the music, both ways the flag chooses (the Superpowered device and an AudioSource), and the
+// The music, both ways the flag chooses (the Superpowered device and an AudioSource), and the
 // home music (GroundMusic).
 public class MusicTests
 {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job 20: popups opened as the game opens them (Util.ShowPopUp) and closed with their own buttons.
+// Popups opened as the game opens them (Util.ShowPopUp) and closed with their own buttons.
 public class PopupTests
 {
     static GameObject View(string name) { return GameObject.Find(name + "(Clone)"); }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 1: the progress store (CoreData) keeps diamonds, unlocks, best scores, level and mode in PlayerPrefs.
+// The progress store (CoreData) keeps diamonds, unlocks, best scores, level and mode in PlayerPrefs.
 public class ProgressStoreTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 7: the settings tab: sound and music toggles, the language label, version, links and popups
+// The settings tab: sound and music toggles, the language label, version, links and popups
 // (the language choice: LanguageTests).
 public class SettingsTests
 {

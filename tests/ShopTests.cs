@@ -2,7 +2,7 @@ using Android;
 using UnityEngine;
 using Xunit;
 
-// Job 9: the shop shows its packs; buying asks the billing side, which answers unpaid; only a test's
+// The shop shows its packs; buying asks the billing side, which answers unpaid; only a test's
 // own paid callback grants a pack, through the Shop and through AdsManager.
 public class ShopTests
 {

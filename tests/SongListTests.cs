@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 5 and 6: the song list and its rows, and adding a local song through the upload row.
+// The song list and its rows, and adding a local song through the upload row.
 public class SongListTests
 {
     const string Content = "HomeManager/Home/SongList/Scroll View/Viewport/Content/";

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 2: start-up loads the config, the song list and the localization, then goes Home.
+// Start-up loads the config, the song list and the localization, then goes Home.
 public class StartupTests
 {
     [Fact]

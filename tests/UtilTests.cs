@@ -5,7 +5,7 @@ using UnityEngine;
 using UTNotifications;
 using Xunit;
 
-// Jobs 22 and 23: the Util helpers and the notification time helpers.
+// The Util helpers and the notification time helpers.
 public class UtilTests
 {
     [Fact]
